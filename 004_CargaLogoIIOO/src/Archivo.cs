@@ -166,12 +166,9 @@ namespace CargaLogo.IIOO
 				if ( fs.CanWrite )
 				{
 					this.sWriter=new StreamWriter(fs);
+					fs.Write(texto,0,texto.Length);											// Los bytes van tal cual al archivo
 					if ( agregarRetorno )
-						this.sWriter.WriteLine(texto);
-					else
-					{
-						this.sWriter.Write(texto);
-					}
+						this.sWriter.WriteLine();
 					this.sWriter.Flush();													// Vaciamos el bufer de salida
 					return true;
 				}

@@ -388,7 +388,8 @@ namespace CargaLogo.IIOO
 		{
 			try
 			{
-				ASCIIEncoding Texto = new ASCIIEncoding();
+				// Latin-1 maps every character 0-255 to the same byte, so margins over 127 arrive intact.
+				Encoding Texto = Encoding.GetEncoding(28591);
 				ArrayList lista=new ArrayList();
 				// Centres a logo of width rx on a 510-unit line; for rx = 200, (510-200)/2 = 155.
 				centroX=(int)Math.Round((510-rx)/2.0);

@@ -220,10 +220,18 @@ namespace CargaLogo.IIOO
                 System.Text.ASCIIEncoding buffer = new System.Text.ASCIIEncoding();
                 Impresor2 m_impresor = new Impresor2();
                 byte[] m_buffer;
-                for (int i = 0; i <= szArray.Count - 1; i++)
+                // Like enviaCadena: one whole job when unicaImpresion, else into the job already
+                // open; a failed step stops the rest of the chain.
+                bool m_enviado = !unicaImpresion || this.iniciaImpresion();
+                for (int i = 0; i <= szArray.Count - 1 && m_enviado; i++)
                 {
                     m_buffer = buffer.GetBytes(szArray[i].ToString());
+                    IntPtr pBytes = Marshal.AllocCoTaskMem(m_buffer.Length);
+                    Marshal.Copy(m_buffer, 0, pBytes, m_buffer.Length);
+                    m_enviado = this.SendBytesToPrinter(pBytes, m_buffer.Length);
+                    Marshal.FreeCoTaskMem(pBytes);
                 }
+                m_resultado = unicaImpresion ? m_enviado && this.terminaImpresion() : m_enviado;
             }
             catch (Exception exc)
             {
