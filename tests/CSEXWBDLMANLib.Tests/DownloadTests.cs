@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using CSEXWBDLMANLib;
+using CSEXWBDLMANLib.Stubs;
+using Xunit;
+
+// The stand-in is the COM object; handlers go through the library's own event provider and sink
+// helper, as the runtime joins them for a COM object's events.
+public class DownloadTests
+{
+    readonly DLManStandIn manager = new DLManStandIn();
+    readonly List<string> events = new List<string>();
+    readonly ManualResetEventSlim finished = new ManualResetEventSlim();
+    string savedFile, error;
+
+    _IcsDLManEvents_Event Events => manager;
+
+    void Record(string what) { lock (events) events.Add(what); }
+
+    void HandleAll()
+    {
+        Events.add_FileDownloadEx((int id, string url, string name, string type, string referer, string agent, ref bool cancel, ref bool progress, ref string newName) => Record("FileDownloadEx"));
+        Events.add_OnFileDLBeginningTransaction((int id, string url, string referrer, ref string headers, ref bool reload, ref bool cancel) => Record("BeginningTransaction"));
+        Events.add_OnFileDLResponse((int id, string url, int code, string headers, ref bool cancel) => Record("Response " + code));
+        Events.add_OnFileDLProgress((int id, string name, int current, int total, ref bool cancel) => Record("Progress"));
+        Events.add_OnFileDLEndDownload((id, local, url) => { savedFile = local; Record("End"); finished.Set(); });
+        Events.add_OnFileDLDownloadError((id, url, reason) => { error = reason; Record("Error"); finished.Set(); });
+    }
+
+    static string LocalFile(int size)
+    {
+        var path = Path.GetTempFileName();
+        var data = new byte[size];
+        new Random(size).NextBytes(data);
+        File.WriteAllBytes(path, data);
+        return path;
+    }
+
+    int Download(string url)
+    {
+        int uid = 0;
+        manager.DownloadUrlAsync(url, ref uid);
+        Assert.True(finished.Wait(TimeSpan.FromSeconds(20)), "the download did not finish");
+        return uid;
+    }
+
+    [Fact]
+    public void DownloadsLocalFile_RaisingEventsInOrder()
+    {
+        var source = LocalFile(20000);
+        HandleAll();
+        string renamed = Path.GetTempFileName();
+        Events.add_FileDownloadEx((int id, string url, string name, string type, string referer, string agent, ref bool cancel, ref bool progress, ref string newName) => newName = renamed);
+        Assert.True(Download(new Uri(source).AbsoluteUri) > 0);
+        Assert.Equal(renamed, savedFile);
+        Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(savedFile));
+        Assert.Equal(new[] { "FileDownloadEx", "BeginningTransaction", "Response 200", "Progress", "Progress", "Progress", "End" }, events);
+    }
+
+    [Fact]
+    public void DownloadsOverHttp()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        var server = new HttpListener();
+        server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        server.Start();
+        server.BeginGetContext(result =>
+        {
+            var context = server.EndGetContext(result);
+            var body = System.Text.Encoding.ASCII.GetBytes("hola");
+            context.Response.OutputStream.Write(body, 0, body.Length);
+            context.Response.Close();
+        }, null);
+        HandleAll();
+        Download("http://127.0.0.1:" + port + "/saludo.txt");
+        server.Close();
+        Assert.Null(error);
+        Assert.Equal("hola", File.ReadAllText(savedFile));
+        Assert.Contains("Response 200", events);
+    }
+
+    [Fact]
+    public void MissingFileOrRefusedUrl_RaisesError()
+    {
+        HandleAll();
+        Download(new Uri(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).AbsoluteUri);
+        Assert.NotNull(error);
+        Assert.Equal(new[] { "FileDownloadEx", "BeginningTransaction", "Error" }, events);
+
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        finished.Reset();
+        error = null;
+        Download("http://127.0.0.1:" + port + "/x");
+        Assert.NotNull(error);
+    }
+
+    [Fact]
+    public void CancelFromFileDownloadEx_StopsEverything()
+    {
+        var asked = new ManualResetEventSlim();
+        HandleAll();
+        Events.add_FileDownloadEx((int id, string url, string name, string type, string referer, string agent, ref bool cancel, ref bool progress, ref string newName) => { cancel = true; asked.Set(); });
+        int uid = 0;
+        manager.DownloadUrlAsync(new Uri(LocalFile(100)).AbsoluteUri, ref uid);
+        Assert.True(asked.Wait(TimeSpan.FromSeconds(20)));
+        Thread.Sleep(500);
+        Assert.Equal(new[] { "FileDownloadEx" }, events);
+    }
+
+    [Fact]
+    public void CancelFileDownload_StopsRunningDownload()
+    {
+        HandleAll();
+        string target = Path.GetTempFileName();
+        Events.add_FileDownloadEx((int id, string url, string name, string type, string referer, string agent, ref bool cancel, ref bool progress, ref string newName) => newName = target);
+        Events.add_OnFileDLProgress((int id, string name, int current, int total, ref bool cancel) => manager.CancelFileDownload(id));
+        Download(new Uri(LocalFile(100000)).AbsoluteUri);
+        Assert.Single(events.FindAll(e => e == "Progress"));
+        Assert.Equal("Error", events[events.Count - 1]);
+        Assert.False(File.Exists(target));
+    }
+
+    [Fact]
+    public void Handlers_TwoCalled_AddedTwiceRunsTwice_RemovedOneNot()
+    {
+        int first = 0, second = 0;
+        _IcsDLManEvents_OnFileDLEndDownloadEventHandler one = (id, local, url) => first++;
+        _IcsDLManEvents_OnFileDLEndDownloadEventHandler two = (id, local, url) => second++;
+        Events.add_OnFileDLEndDownload(one);
+        Events.add_OnFileDLEndDownload(one);
+        Events.add_OnFileDLEndDownload(two);
+        HandleAll();
+        Download(new Uri(LocalFile(10)).AbsoluteUri);
+        Assert.Equal(2, first);
+        Assert.Equal(1, second);
+
+        Events.remove_OnFileDLEndDownload(two);
+        finished.Reset();
+        Download(new Uri(LocalFile(10)).AbsoluteUri);
+        Assert.Equal(4, first);
+        Assert.Equal(1, second);
+    }
+
+    [Fact]
+    public void RemovingLastHandler_UnadvisesBeforeMonoRefusesRelease()
+    {
+        int removed = 0;
+        _IcsDLManEvents_OnFileDLProgressEventHandler handler = (int id, string name, int current, int total, ref bool cancel) => removed++;
+        Events.add_OnFileDLProgress(handler);
+        // With no COM, Mono refuses Marshal.ReleaseComObject on the managed connection point.
+        Assert.ThrowsAny<ArgumentException>(() => Events.remove_OnFileDLProgress(handler));
+        HandleAll();
+        Download(new Uri(LocalFile(10)).AbsoluteUri);
+        Assert.Contains("Progress", events);
+        Assert.Equal(0, removed);
+    }
+
+    [Fact]
+    public void WindowsHook_GivesMessageId()
+    {
+        int message = 0, code = 3;
+        manager.SetupWindowsHook(WINDOWSHOOK_TYPES.WHT_KEYBOARD, 0, true, ref message);
+        Assert.NotEqual(0, message);
+        manager.HookProcNCode(WINDOWSHOOK_TYPES.WHT_KEYBOARD, ref code);
+        Assert.Equal(3, code);
+    }
+}
