@@ -42,17 +42,17 @@ internal partial class Module1
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* EncodePointer(void* _Ptr);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("api-ms-win-crt-runtime-l1-1-0.dll", EntryPoint = "_invalid_parameter_noinfo_noreturn", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void _invalid_parameter_noinfo_noreturn();
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("KERNEL32.dll", EntryPoint = "WideCharToMultiByte", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int WideCharToMultiByte(uint p0, uint p1, char* p2, int p3, sbyte* p4, int p5, sbyte* p6, int* p7);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", EntryPoint = "_CxxThrowException", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
@@ -61,143 +61,147 @@ internal partial class Module1
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* NewArray(uint p0);
 
+    [System.Runtime.InteropServices.DllImport("ucrtbase.dll", EntryPoint = "??3@YAXPAXI@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void delete(void* p0, uint p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", EntryPoint = "__std_exception_copy", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __std_exception_copy(__std_exception_data* p0, __std_exception_data* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?_Xlength_error@std@@YAXPBD@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void ThrowLengthError(sbyte* p0);
 
+    [System.Runtime.InteropServices.DllImport("ucrtbase.dll", EntryPoint = "??2@YAPAXI@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* @new(uint p0);
 
+    [System.Runtime.InteropServices.DllImport("ucrtbase.dll", EntryPoint = "??_V@YAXPAXI@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void DeleteArray(void* p0, uint p1);
 
+    [System.Runtime.InteropServices.DllImport("ucrtbase.dll", EntryPoint = "??_V@YAXPAX@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void DeleteArray(void* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", EntryPoint = "__std_exception_destroy", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __std_exception_destroy(__std_exception_data* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", EntryPoint = "__CxxQueryExceptionSize", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxQueryExceptionSize();
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", EntryPoint = "__CxxDetectRethrow", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __CxxDetectRethrow(void* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", EntryPoint = "__CxxUnregisterExceptionObject", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", EntryPoint = "__CxxExceptionFilter", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", EntryPoint = "__CxxRegisterExceptionObject", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?write@?$basic_ostream@DU?$char_traits@D@std@@@std@@QAEAAV12@PBD_J@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe std.ag* WriteToStream(std.ag* p0, sbyte* p1, long p2);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "??1?$basic_ostream@DU?$char_traits@D@std@@@std@@UAE@XZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void DestroyOStream(std.ag* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "??1?$basic_ios@DU?$char_traits@D@std@@@std@@UAE@XZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void DestroyIos(std.ah* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "??1?$basic_streambuf@DU?$char_traits@D@std@@@std@@UAE@XZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void DestroyStreamBuf(std.ai* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "??0?$basic_ostream@DU?$char_traits@D@std@@@std@@QAE@PAV?$basic_streambuf@DU?$char_traits@D@std@@@1@_N@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe std.ag* ConstructOStream(std.ag* p0, std.ai* p1, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool p2, int p3);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "??0?$basic_ios@DU?$char_traits@D@std@@@std@@IAE@XZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe std.ah* ConstructIos(std.ah* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?egptr@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IBEPADXZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe sbyte* GetEgptr(std.ai* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?setp@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IAEXPAD00@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void SetPutArea(std.ai* p0, sbyte* p1, sbyte* p2, sbyte* p3);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?pbase@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IBEPADXZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe sbyte* GetPbase(std.ai* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?setg@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IAEXPAD00@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void SetGetArea(std.ai* p0, sbyte* p1, sbyte* p2, sbyte* p3);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?gbump@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IAEXH@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void BumpGet(std.ai* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?pptr@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IBEPADXZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe sbyte* GetPptr(std.ai* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?epptr@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IBEPADXZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe sbyte* GetEpptr(std.ai* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?gptr@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IBEPADXZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe sbyte* GetGptr(std.ai* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?eback@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IBEPADXZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe sbyte* GetEback(std.ai* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?setp@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IAEXPAD0@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void SetPutArea(std.ai* p0, sbyte* p1, sbyte* p2);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "??0?$basic_streambuf@DU?$char_traits@D@std@@@std@@IAE@XZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe std.ai* ConstructStreamBuf(std.ai* p0);
@@ -226,32 +230,32 @@ internal partial class Module1
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CURLcode curl_easy_perform(void* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?_Xout_of_range@std@@YAXPBD@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void ThrowOutOfRange(sbyte* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", EntryPoint = "memmove", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* memmove(void* p0, void* p1, uint p2);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", EntryPoint = "__FrameUnwindFilter", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", EntryPoint = "__current_exception_context", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void** __current_exception_context();
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("api-ms-win-crt-runtime-l1-1-0.dll", EntryPoint = "terminate", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void terminate();
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", EntryPoint = "__current_exception", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void** __current_exception();
@@ -260,17 +264,17 @@ internal partial class Module1
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* _getFiberPtrId();
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("api-ms-win-crt-runtime-l1-1-0.dll", EntryPoint = "_cexit", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void _cexit();
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("KERNEL32.dll", EntryPoint = "Sleep", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void Sleep(uint p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("api-ms-win-crt-runtime-l1-1-0.dll", EntryPoint = "abort", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void abort();
@@ -469,8 +473,8 @@ internal partial class Module1
         if ((GetDynamoClient(((x*)((byte*)p + 56)))) == (null))
         {
             SetDynamoClient(((x*)((byte*)p + 56)), new Amazon.DynamoDBv2.AmazonDynamoDBClient(GetCognitoCredentials(p), GetRegion(((ae*)p))));
-            SetTable(((w*)((byte*)p + 60)), Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(GetDynamoClient(((x*)((byte*)p + 56))), "mrapp"));
-            SetTable(((w*)((byte*)p + 64)), Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(GetDynamoClient(((x*)((byte*)p + 56))), "mrcat"));
+            SetTable(((w*)((byte*)p + 60)), (Amazon.DynamoDBv2.DocumentModel.Table)Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(GetDynamoClient(((x*)((byte*)p + 56))), "mrapp"));
+            SetTable(((w*)((byte*)p + 64)), (Amazon.DynamoDBv2.DocumentModel.Table)Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(GetDynamoClient(((x*)((byte*)p + 56))), "mrcat"));
         }
     }
 
@@ -592,7 +596,7 @@ internal partial class Module1
             {
                 filter.AddCondition("sk", Amazon.DynamoDBv2.DocumentModel.QueryOperator.Between, sk1, sk2);
             }
-            Amazon.DynamoDBv2.DocumentModel.Search search = GetTable(((w*)((byte*)p + 60))).Query(filter);
+            Amazon.DynamoDBv2.DocumentModel.Search search = (Amazon.DynamoDBv2.DocumentModel.Search)GetTable(((w*)((byte*)p + 60))).Query(filter);
             System.Collections.Generic.List<Amazon.DynamoDBv2.DocumentModel.Document> documentSet = new System.Collections.Generic.List<Amazon.DynamoDBv2.DocumentModel.Document>();
             // Results are collected page by page until the search reports that it is done, so the
             // whole key range is held in memory.
@@ -1239,20 +1243,20 @@ internal partial class Module1
             do
             {
                 response = s3Client.ListObjectsV2(listObjectRequest);
-                foreach (Amazon.S3.Model.S3Object s3Object in response.S3Objects)
+                foreach (Amazon.S3.Model.S3Object s3Object in response.S3Objects ?? new List<Amazon.S3.Model.S3Object>())
                 {
                     Entrada entrada = new Entrada();
                     entrada.name = s3Object.Key.Substring(_pref);
                     // The "s" format gives a sortable local time without an offset, such as
                     // 2024-03-05T14:07:09.
-                    entrada.modified = s3Object.LastModified.ToString("s");
+                    entrada.modified = s3Object.LastModified?.ToString("s");
                     entrada.size = s3Object.Size.ToString();
                     entrada.etag = s3Object.ETag;
                     ls.Add(entrada);
                 }
                 listObjectRequest.ContinuationToken = response.NextContinuationToken;
             }
-            while (response.IsTruncated);
+            while (response.IsTruncated == true);
         }
         catch (System.Exception ex)
         {
