@@ -150,6 +150,19 @@ internal partial class Module1
         return rm((std.ak*)p);
     }
 
+    /// <summary>
+    /// New capacity of a growing string or vector: half again the old one, at least the requested
+    /// size, and the maximum when either would pass it.
+    /// </summary>
+    static uint CalculateGrowth(uint capacity, uint requested, uint max)
+    {
+        if (requested > max || capacity > max - capacity / 2)
+        {
+            return max;
+        }
+        return Math.Max(requested, capacity + capacity / 2);
+    }
+
     /// <summary>Makes room for _Count more characters, growing by half the capacity, and returns where they go.</summary>
     static unsafe sbyte* GrowString(std.u* p, uint _Count)
     {
@@ -163,15 +176,7 @@ internal partial class Module1
         uint newSize = size + _Count;
         if (newSize > capacity)
         {
-            uint newCapacity = newSize | 15;
-            if (newCapacity > max || capacity > max - capacity / 2)
-            {
-                newCapacity = max;
-            }
-            else if (newCapacity < capacity + capacity / 2)
-            {
-                newCapacity = capacity + capacity / 2;
-            }
+            uint newCapacity = CalculateGrowth(capacity, newSize | 15, max);
             sbyte* old = rm((std.ak*)p);
             sbyte* chars = AllocateChars((std.am*)p, newCapacity + 1);
             Buffer.MemoryCopy(old, chars, size, size);
@@ -308,7 +313,7 @@ internal partial class Module1
         {
             throw new SEHException("vector too long");
         }
-        uint newCapacity = capacity > 2147483647u - capacity / 2 ? 2147483647u : Math.Max(capacity + capacity / 2, size + 1);
+        uint newCapacity = CalculateGrowth(capacity, size + 1, 2147483647u);
         sbyte* buffer = (sbyte*)AllocateBytes(newCapacity);
         Buffer.MemoryCopy(first, buffer, offset, offset);
         buffer[offset] = *_Val;
@@ -333,7 +338,7 @@ internal partial class Module1
         {
             throw new SEHException("vector too long");
         }
-        uint newCapacity = capacity > 1073741823u - capacity / 2 ? 1073741823u : Math.Max(capacity + capacity / 2, _Newsize);
+        uint newCapacity = CalculateGrowth(capacity, _Newsize, 1073741823u);
         uint* buffer = (uint*)AllocateBytes(newCapacity * 4u);
         Buffer.MemoryCopy(first, buffer, size * 4L, size * 4L);
         csn(buffer + size, _Newsize - size, _Val, (std.rm*)b);
@@ -377,7 +382,7 @@ internal partial class Module1
         if (last == *(int*)((nint)b + 8))
         {
             uint size = (uint)(last - *(int*)b >> 2);
-            uint newCapacity = Math.Max(size + size / 2, size + 1);
+            uint newCapacity = CalculateGrowth(size, size + 1, 1073741823u);
             int* buffer = (int*)AllocateBytes(newCapacity * 4);
             Buffer.MemoryCopy((void*)*(int*)b, buffer, size * 4L, size * 4L);
             if (*(int*)b != 0)
