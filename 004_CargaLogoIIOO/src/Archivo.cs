@@ -188,9 +188,7 @@ namespace CargaLogo.IIOO
 		/// <returns>Devuelve el texto indicado dentro de un sting</returns>
 		public string LeeCaracteres(int cuantos)
 		{
-			// The array is one longer than needed and a short read leaves '\0' characters, so the
-			// returned string always has cuantos+1 characters.
-			char[] leido=new char[cuantos+1];												// Necesitamos un substring para almacenar lo leido del archivo
+			char[] leido=new char[cuantos];													// Necesitamos un substring para almacenar lo leido del archivo
 			try
 			{
 				if ( fs!=null )																// ¿El archivo está abierto?
@@ -200,8 +198,8 @@ namespace CargaLogo.IIOO
 						// Each call makes a new reader that may buffer more than it returns, so
 						// the stream position can move past the characters given back.
 						this.sReader=new StreamReader(fs);									// Asignamos el stream de mnaejo de datos
-						sReader.Read(leido,0,cuantos);										// leemos cuantos caracteres se marcó
-						return new string(leido);											// retornamos lo leido estructurado en un simple string
+						int n=sReader.Read(leido,0,cuantos);								// leemos cuantos caracteres se marcó
+						return new string(leido,0,n);										// retornamos lo leido estructurado en un simple string
 					}
 					else																	// si llegamos a este punto, por alguna razón no se pudo hacer
 					{return null;}															// la operació, y por lo tanto nos retorna un nulo
@@ -233,10 +231,8 @@ namespace CargaLogo.IIOO
 						// The cast assumes the file is under 2 GB; larger lengths overflow int.
 						lonx= (int)fs.Length;												// Obtenemos el tamaño total del archivo
 						bReader = new BinaryReader(fs);										// Lector de archivos en modo binario
-						// An empty file returns null rather than an empty array. PeekChar decodes
-						// a character and can throw on invalid leading bytes, which also yields
-						// null.
-						if ( bReader.PeekChar() != -1 )										// Si no estamos en fin de archivo...
+						// An empty file returns null rather than an empty array.
+						if ( lonx > 0 )														// Si no estamos en fin de archivo...
 							returnValue = bReader.ReadBytes(lonx);							// ...leemos informacón hasta llegar a fin
 						// Closing the BinaryReader closes fs too, so later reads on this object
 						// fail and return null.

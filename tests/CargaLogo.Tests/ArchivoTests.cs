@@ -19,7 +19,12 @@ public class ArchivoTests
 
         File.WriteAllText(path, "uno\n\ndos\n");
         Assert.Equal(new[] { "uno", "dos" }, new Archivo(path, FileMode.Open, FileAccess.Read).LeeLineas().ToArray());
-        Assert.Equal("un\0", new Archivo(path, FileMode.Open, FileAccess.Read).LeeCaracteres(2));
+        Assert.Equal("un", new Archivo(path, FileMode.Open, FileAccess.Read).LeeCaracteres(2));
+
+        var emoji = new byte[] { 0xF0, 0x9F, 0x98, 0x80, 1 };
+        var binary = Path.GetTempFileName();
+        File.WriteAllBytes(binary, emoji);
+        Assert.Equal(emoji, new Archivo(binary, FileMode.Open, FileAccess.Read).LeeArchivoBinario());
     }
 
     [Fact]
