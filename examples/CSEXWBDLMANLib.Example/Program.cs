@@ -21,6 +21,12 @@ class Program
             Console.WriteLine("FileDownloadEx {0} {1} -> {2}", id, url, newName));
         events.add_OnFileDLBeginningTransaction((int id, string url, string referrer, ref string headers, ref bool reload, ref bool cancel) =>
             Console.WriteLine("OnFileDLBeginningTransaction {0} {1}", id, url));
+        events.add_ProtocolHandlerOnBeginTransaction((int id, string url, string referer, ref string headers, ref bool cancel) =>
+            Console.WriteLine("ProtocolHandlerOnBeginTransaction {0} {1}", id, url));
+        events.add_OnFileDLAuthenticate((int id, ref string url, ref string realm, ref bool cancel) =>
+            Console.WriteLine("OnFileDLAuthenticate {0} {1} realm {2}", id, url, realm));
+        events.add_ProtocolHandlerOnResponse((int id, string url, string headers, string type, string mime, ref bool cancel) =>
+            Console.WriteLine("ProtocolHandlerOnResponse {0} {1}", id, mime));
         events.add_OnFileDLResponse((int id, string url, int code, string headers, ref bool cancel) =>
             Console.WriteLine("OnFileDLResponse {0} {1}", id, code));
         events.add_OnFileDLProgress((int id, string name, int current, int total, ref bool cancel) =>

@@ -4,8 +4,10 @@
 // provider type named in that interface's ComEventInterface attribute, created by reflection as
 // the runtime does for a COM object. It really downloads file: and http: URLs on a background
 // thread, saving into a downloads folder under the temporary one, and raises in order FileDownloadEx,
-// OnFileDLBeginningTransaction, OnFileDLResponse, OnFileDLProgress, then OnFileDLEndDownload or
-// OnFileDLDownloadError. The Windows hooks are plain: a message id comes back, nothing is hooked.
+// OnFileDLBeginningTransaction, ProtocolHandlerOnBeginTransaction (http), OnFileDLAuthenticate (http
+// 401 only), ProtocolHandlerOnResponse (http), OnFileDLResponse, OnFileDLProgress, then
+// OnFileDLEndDownload once the file is saved, or OnFileDLDownloadError. The Windows hooks are plain:
+// a message id comes back, nothing is hooked.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,6 +15,7 @@ using System.Net;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace CSEXWBDLMANLib.Stubs
@@ -68,12 +71,19 @@ namespace CSEXWBDLMANLib.Stubs
             {
                 if (cancel) throw new OperationCanceledException();
                 var request = WebRequest.Create(url);
+                if (request is HttpWebRequest)
+                    Raise(s => s.ProtocolHandlerOnBeginTransaction(uid, url, "", ref headers, ref cancel));
+                if (cancel) throw new OperationCanceledException();
                 if (request is HttpWebRequest && headers != "")
                     foreach (var line in headers.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries))
                         request.Headers.Add(line);
                 using (var response = request.GetResponse())
                 {
                     int status = response is HttpWebResponse http ? (int)http.StatusCode : 200;
+                    if (response is HttpWebResponse)
+                        Raise(s => s.ProtocolHandlerOnResponse(uid, url, response.Headers.ToString(), response.ContentType,
+                            response.ContentType.Split(';')[0].Trim(), ref cancel));
+                    if (cancel) throw new OperationCanceledException();
                     Raise(s => s.OnFileDLResponse(uid, url, status, response.Headers.ToString(), ref cancel));
                     int total = (int)response.ContentLength, current = 0, read;
                     var buffer = new byte[8192];
@@ -92,12 +102,20 @@ namespace CSEXWBDLMANLib.Stubs
                     File.Delete(target);
                     throw new OperationCanceledException();
                 }
-                Raise(s => s.OnFileDLEndDownload(uid, target, url));
             }
             catch (Exception e)
             {
+                if (e is WebException web && web.Response is HttpWebResponse denied && denied.StatusCode == HttpStatusCode.Unauthorized)
+                {
+                    string current = url, realm = Regex.Match(denied.Headers["WWW-Authenticate"] ?? "", "realm=\"([^\"]*)\"").Groups[1].Value;
+                    bool stop = false;
+                    Raise(s => s.OnFileDLAuthenticate(uid, ref current, ref realm, ref stop));
+                    if (stop) e = new OperationCanceledException();
+                }
                 Raise(s => s.OnFileDLDownloadError(uid, url, e is OperationCanceledException ? "Download cancelled" : e.Message));
+                return;
             }
+            Raise(s => s.OnFileDLEndDownload(uid, target, url));
         }
 
         delegate void SinkCall(_IcsDLManEvents sink);

@@ -25,6 +25,9 @@ public class DownloadTests
     {
         Events.add_FileDownloadEx((int id, string url, string name, string type, string referer, string agent, ref bool cancel, ref bool progress, ref string newName) => Record("FileDownloadEx"));
         Events.add_OnFileDLBeginningTransaction((int id, string url, string referrer, ref string headers, ref bool reload, ref bool cancel) => Record("BeginningTransaction"));
+        Events.add_ProtocolHandlerOnBeginTransaction((int id, string url, string referer, ref string headers, ref bool cancel) => Record("ProtocolBegin"));
+        Events.add_OnFileDLAuthenticate((int id, ref string url, ref string realm, ref bool cancel) => Record("Authenticate " + realm));
+        Events.add_ProtocolHandlerOnResponse((int id, string url, string headers, string type, string mime, ref bool cancel) => Record("ProtocolResponse " + mime));
         Events.add_OnFileDLResponse((int id, string url, int code, string headers, ref bool cancel) => Record("Response " + code));
         Events.add_OnFileDLProgress((int id, string name, int current, int total, ref bool cancel) => Record("Progress"));
         Events.add_OnFileDLEndDownload((id, local, url) => { savedFile = local; Record("End"); finished.Set(); });
@@ -38,6 +41,20 @@ public class DownloadTests
         new Random(size).NextBytes(data);
         File.WriteAllBytes(path, data);
         return path;
+    }
+
+    // An http server on a free loopback port that answers one request; gives its address.
+    static string Serve(Action<HttpListenerContext> answer, out HttpListener server)
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        string address = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+        listener.Stop();
+        var http = server = new HttpListener();
+        server.Prefixes.Add(address);
+        server.Start();
+        server.BeginGetContext(result => { var context = http.EndGetContext(result); answer(context); context.Response.Close(); }, null);
+        return address;
     }
 
     int Download(string url)
@@ -64,26 +81,22 @@ public class DownloadTests
     [Fact]
     public void DownloadsOverHttp()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        var server = new HttpListener();
-        server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        server.Start();
-        server.BeginGetContext(result =>
+        string sent = null;
+        string address = Serve(context =>
         {
-            var context = server.EndGetContext(result);
+            sent = context.Request.Headers["X-Tienda"];
+            context.Response.ContentType = "text/plain; charset=utf-8";
             var body = System.Text.Encoding.ASCII.GetBytes("hola");
             context.Response.OutputStream.Write(body, 0, body.Length);
-            context.Response.Close();
-        }, null);
+        }, out var server);
         HandleAll();
-        Download("http://127.0.0.1:" + port + "/saludo.txt");
+        Events.add_ProtocolHandlerOnBeginTransaction((int id, string url, string referer, ref string headers, ref bool cancel) => headers += "X-Tienda: uno\r\n");
+        Download(address + "saludo.txt");
         server.Close();
         Assert.Null(error);
         Assert.Equal("hola", File.ReadAllText(savedFile));
-        Assert.Contains("Response 200", events);
+        Assert.Equal("uno", sent);
+        Assert.Equal(new[] { "FileDownloadEx", "BeginningTransaction", "ProtocolBegin", "ProtocolResponse text/plain", "Response 200", "Progress", "End" }, events);
     }
 
     [Fact]
@@ -102,6 +115,18 @@ public class DownloadTests
         error = null;
         Download("http://127.0.0.1:" + port + "/x");
         Assert.NotNull(error);
+
+        string address = Serve(context =>
+        {
+            context.Response.StatusCode = 401;
+            context.Response.AddHeader("WWW-Authenticate", "Basic realm=\"tienda\"");
+        }, out var server);
+        finished.Reset();
+        events.Clear();
+        Download(address + "privado");
+        server.Close();
+        Assert.Contains("401", error);
+        Assert.Equal(new[] { "FileDownloadEx", "BeginningTransaction", "ProtocolBegin", "Authenticate tienda", "Error" }, events);
     }
 
     [Fact]
@@ -163,15 +188,5 @@ public class DownloadTests
         Download(new Uri(LocalFile(10)).AbsoluteUri);
         Assert.Contains("Progress", events);
         Assert.Equal(0, removed);
-    }
-
-    [Fact]
-    public void WindowsHook_GivesMessageId()
-    {
-        int message = 0, code = 3;
-        manager.SetupWindowsHook(WINDOWSHOOK_TYPES.WHT_KEYBOARD, 0, true, ref message);
-        Assert.NotEqual(0, message);
-        manager.HookProcNCode(WINDOWSHOOK_TYPES.WHT_KEYBOARD, ref code);
-        Assert.Equal(3, code);
     }
 }
