@@ -43,13 +43,19 @@ public class DownloadTests
         return path;
     }
 
-    // An http server on a free loopback port that answers one request; gives its address.
-    static string Serve(Action<HttpListenerContext> answer, out HttpListener server)
+    static int FreePort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
-        string address = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
+        return port;
+    }
+
+    // An http server on a free loopback port that answers one request; gives its address.
+    static string Serve(Action<HttpListenerContext> answer, out HttpListener server)
+    {
+        string address = "http://127.0.0.1:" + FreePort() + "/";
         var http = server = new HttpListener();
         server.Prefixes.Add(address);
         server.Start();
@@ -107,13 +113,9 @@ public class DownloadTests
         Assert.NotNull(error);
         Assert.Equal(new[] { "FileDownloadEx", "BeginningTransaction", "Error" }, events);
 
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
         finished.Reset();
         error = null;
-        Download("http://127.0.0.1:" + port + "/x");
+        Download("http://127.0.0.1:" + FreePort() + "/x");
         Assert.NotNull(error);
 
         string address = Serve(context =>
