@@ -37,7 +37,7 @@ static char *map_low(size_t total)
     int wraps = 0;
     for (;;) {
         uintptr_t at = atomic_fetch_add(&cursor, length); /* each thread claims its own range */
-        if (at < LOW_START || at + length > LOW_END) {
+        if (at + length > LOW_END) {
             uintptr_t seen = at + length;
             atomic_compare_exchange_strong(&cursor, &seen, LOW_START);
             if (++wraps > 2) return MAP_FAILED;
