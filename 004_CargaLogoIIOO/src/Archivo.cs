@@ -195,9 +195,9 @@ namespace CargaLogo.IIOO
 				{
 					if ( fs.CanRead )														// Archivo abierto y posible leerlo
 					{
-						// Each call makes a new reader that may buffer more than it returns, so
-						// the stream position can move past the characters given back.
-						this.sReader=new StreamReader(fs);									// Asignamos el stream de mnaejo de datos
+						// One reader serves every call, and LeeLinea, so the text it has buffered
+						// ahead is what the next read gives back.
+						if ( this.sReader==null ) this.sReader=new StreamReader(fs);		// Asignamos el stream de mnaejo de datos
 						int n=sReader.Read(leido,0,cuantos);								// leemos cuantos caracteres se marcó
 						return new string(leido,0,n);										// retornamos lo leido estructurado en un simple string
 					}
@@ -261,11 +261,10 @@ namespace CargaLogo.IIOO
 			{
 				if ( fs.CanRead )														// Archivo abierto y posible leerlo
 				{
-					StreamReader leer = new StreamReader(fs);							// Asignamos el objeto lector en la propiedad del mismo nombre
-					string linea=leer.ReadLine();										// Leemos la línea
-					// Closing the reader closes fs, so only one line can ever be read from this
-					// object.
-					leer.Close();														// Cerramos el archivo porque ya lo leimos
+					// The reader stays open for the next line, shared with LeeCaracteres; Dispose
+					// closes the file.
+					if ( this.sReader==null ) this.sReader=new StreamReader(fs);		// Asignamos el objeto lector en la propiedad del mismo nombre
+					string linea=this.sReader.ReadLine();								// Leemos la línea
 					return linea;														// retornamos lo leido estructurado en un simple string
 				}
 				else																	// si llegamos a este punto, por alguna razón no se pudo hacer
@@ -289,7 +288,8 @@ namespace CargaLogo.IIOO
 			{
 				if ( fs.CanRead )														// Archivo abierto y posible leerlo
 				{
-					miLectorLinea = new StreamReader(fs);								// Stream
+					// Goes on from the reader LeeLinea and LeeCaracteres use, if they read already.
+					miLectorLinea = this.sReader!=null ? this.sReader : new StreamReader(fs);	// Stream
 					string linea;														// Almacena una linea del archivo
 					// The loop runs once more after the last line, when ReadLine returns null and
 					// it is not added.

@@ -33,8 +33,8 @@ namespace CargaLogo.IIOO
 		}
 
 		/// <summary>
-		/// Set only by the send, start and array methods; TerminaImpresion never clears it, so it
-		/// may describe an earlier job.
+		/// Set only by the send, start, array and logo methods; TerminaImpresion never clears it, so
+		/// it may describe an earlier job.
 		/// </summary>
 		private string _ultimoError; // Almacenará la descripcón del último error ocurrido
 		/// <summary>
@@ -126,15 +126,14 @@ namespace CargaLogo.IIOO
 			try
 			{
 				byte [] szTemp;
-				ASCIIEncoding Texto = new ASCIIEncoding();
+				// Latin-1 gives each character 0-255 one byte of the same value, as ImprimeLogo does.
+				Encoding Texto = Encoding.GetEncoding(28591);
 				// With iniciar false the caller must already have started the job, or nothing is
-				// sent and false is returned.
-				if ( iniciar ) IniciaImpresion();
+				// sent and false is returned. A job already open is printed into, not opened again.
+				if ( iniciar && !ImpresionIniciada ) IniciaImpresion();
 				if ( ImpresionIniciada )
 					for (int i=0;i<=szArray.Count-1;i++)
 					{
-						// ASCIIEncoding turns every character above 127 into '?', so accented text
-						// reaches the printer altered.
 						szTemp=Texto.GetBytes(szArray[i].ToString());
 						// Empty items are skipped because EnviarBytesImpresor indexes Data[0] and
 						// would throw on an empty array.
@@ -241,14 +240,15 @@ namespace CargaLogo.IIOO
 					}
 					else
 					{
+						// The job did not start, so TerminaImpresion would not close the printer:
+						// it is closed here.
+						ClosePrinter(PrinterHandle);
 						_ultimoError="No es posible iniciar la impresora "+_impresora;
 						return false;
 					}
 				}
 				else
 				{
-					// When StartDocPrinterA fails the printer handle stays open, since only
-					// TerminaImpresion closes it and that needs ImpresionIniciada true.
 					_ultimoError="No es posible iniciar la impresora "+_impresora;
 					return false;
 				}
@@ -315,12 +315,13 @@ namespace CargaLogo.IIOO
 				// reported.
 				return -1;
 			}
-			// On a failed write the job is closed first so the handle is released, then the Win32
-			// error code is raised as a VB runtime error.
+			// On a failed write its Win32 error code is read, the job is closed so the handle is
+			// released, then that code is raised as a VB runtime error.
 			if ( result == 0)
 			{
+				int error=GetLastError();
 				TerminaImpresion();
-				Microsoft.VisualBasic.Information.Err().Raise(GetLastError(),null,null,null,null);
+				Microsoft.VisualBasic.Information.Err().Raise(error,null,null,null,null);
 			}
 			return bytes_escritos;
 		}
@@ -346,8 +347,9 @@ namespace CargaLogo.IIOO
 			}
 			if ( result == 0)
 			{
+				int error=GetLastError();
 				TerminaImpresion();
-				Microsoft.VisualBasic.Information.Err().Raise(GetLastError(),null,null,null,null);
+				Microsoft.VisualBasic.Information.Err().Raise(error,null,null,null,null);
 			}
 			return bytes_escritos;
 		}
@@ -373,8 +375,9 @@ namespace CargaLogo.IIOO
 			}
 			if ( result == 0)
 			{
+				int error=GetLastError();
 				TerminaImpresion();
-				Microsoft.VisualBasic.Information.Err().Raise(GetLastError(),null,null,null,null);
+				Microsoft.VisualBasic.Information.Err().Raise(error,null,null,null,null);
 			}
 			return bytes_escritos;
 		}
@@ -415,8 +418,8 @@ namespace CargaLogo.IIOO
 			}
 			catch (Exception e)
 			{
-				// Any failure, including a raised write error, is swallowed, so the caller gets no
-				// sign the logo was not printed.
+				// A raised write error is not thrown on: its text is left in UltimoError.
+				_ultimoError=e.Message;
 				return;
 			}
 		}

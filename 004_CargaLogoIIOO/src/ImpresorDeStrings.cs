@@ -35,7 +35,7 @@ namespace CargaLogo.IIOO
 
         //se necesitan los imports de las rutinas de la biblioteca winspool.Drv
         [DllImport("winspool.Drv", EntryPoint = "OpenPrinterW", SetLastError = true, CharSet = CharSet.Unicode, ExactSpelling = true,CallingConvention =CallingConvention.StdCall)]
-		public static extern bool OpenPrinter(string src, ref IntPtr hPrinter, long pd);
+		public static extern bool OpenPrinter(string src, ref IntPtr hPrinter, IntPtr pd);
 
         [DllImport("winspool.Drv", EntryPoint = "ClosePrinter", SetLastError = true, CharSet = CharSet.Unicode, ExactSpelling = true, CallingConvention = CallingConvention.StdCall)]
         public static extern bool ClosePrinter(IntPtr hPrinter);
@@ -183,24 +183,19 @@ namespace CargaLogo.IIOO
         {
             bool m_resultado=false;
             Int32 dwCount;
-            System.Security.Principal.GenericIdentity Identidad = new System.Security.Principal.GenericIdentity("operador");
-            System.Security.Principal.GenericPrincipal Principal;
-            string[] roles = { "Administrator", "akasha" };
-            Principal = new System.Security.Principal.GenericPrincipal(Identidad, roles);
-            Thread.CurrentPrincipal = Principal;
             
-            // The count excludes the terminating null added by the ANSI copy, so no trailing zero
-            // byte reaches the printer. It equals the byte count only while every character maps
-            // to a single ANSI byte.
-            dwCount = (Int32)szString.Length;            
-            IntPtr pBytes = Marshal.StringToCoTaskMemAnsi(szString);
+            // Latin-1 gives each character 0-255 one byte of the same value, so accented text and
+            // control codes reach the printer as written, with no terminating null.
+            byte[] m_buffer = Encoding.GetEncoding(28591).GetBytes(szString);
+            dwCount = m_buffer.Length;
+            IntPtr pBytes = Marshal.AllocCoTaskMem(dwCount);
+            Marshal.Copy(m_buffer, 0, pBytes, dwCount);
             if (unicaImpresion)
             {
-                // Returns true only when opening, sending and closing all succeed. A failed step
-                // stops the rest of the chain.
+                // Returns true only when opening, sending and closing all succeed. A job that was
+                // started is always ended, even when the write fails.
                 if (this.iniciaImpresion())
-                    if (SendBytesToPrinter(pBytes, dwCount))
-                        m_resultado= this.terminaImpresion();
+                    m_resultado= SendBytesToPrinter(pBytes, dwCount) & this.terminaImpresion();
             }
             else
             {
@@ -217,12 +212,14 @@ namespace CargaLogo.IIOO
             string nombre;
             try
             {
-                System.Text.ASCIIEncoding buffer = new System.Text.ASCIIEncoding();
+                // Latin-1, as enviaCadena sends a string: accented text is not turned into '?'.
+                System.Text.Encoding buffer = System.Text.Encoding.GetEncoding(28591);
                 Impresor2 m_impresor = new Impresor2();
                 byte[] m_buffer;
-                // Like enviaCadena: one whole job when unicaImpresion, else into the job already
-                // open; a failed step stops the rest of the chain.
-                bool m_enviado = !unicaImpresion || this.iniciaImpresion();
+                // Like enviaCadena: one whole job when unicaImpresion, ended even when a write
+                // fails, else into the job already open; a failed step stops the rest.
+                bool m_iniciado = unicaImpresion && this.iniciaImpresion();
+                bool m_enviado = !unicaImpresion || m_iniciado;
                 for (int i = 0; i <= szArray.Count - 1 && m_enviado; i++)
                 {
                     m_buffer = buffer.GetBytes(szArray[i].ToString());
@@ -231,7 +228,7 @@ namespace CargaLogo.IIOO
                     m_enviado = this.SendBytesToPrinter(pBytes, m_buffer.Length);
                     Marshal.FreeCoTaskMem(pBytes);
                 }
-                m_resultado = unicaImpresion ? m_enviado && this.terminaImpresion() : m_enviado;
+                m_resultado = m_iniciado ? m_enviado & this.terminaImpresion() : m_enviado;
             }
             catch (Exception exc)
             {
@@ -313,12 +310,16 @@ namespace CargaLogo.IIOO
         public bool iniciaImpresion()
         {
             bool m_resultado = false;
-            if (OpenPrinter(_impresora, ref hPrinter, 0))
+            if (OpenPrinter(_impresora, ref hPrinter, IntPtr.Zero))
+            {
                 if (StartDocPrinter(hPrinter, 1, ref di))
                     if (StartPagePrinter(hPrinter))
                     {
                         m_resultado = true;
                     }
+                // A job that cannot start releases the printer it opened.
+                if (!m_resultado) ClosePrinter(hPrinter);
+            }
             return m_resultado;
         }
         /// <summary>

@@ -19,7 +19,11 @@ public class ArchivoTests
 
         File.WriteAllText(path, "uno\n\ndos\n");
         Assert.Equal(new[] { "uno", "dos" }, new Archivo(path, FileMode.Open, FileAccess.Read).LeeLineas().ToArray());
-        Assert.Equal("un", new Archivo(path, FileMode.Open, FileAccess.Read).LeeCaracteres(2));
+        var caracteres = new Archivo(path, FileMode.Open, FileAccess.Read);
+        Assert.Equal("un", caracteres.LeeCaracteres(2));
+        // Each read goes on where the one before it stopped.
+        Assert.Equal("o\n", caracteres.LeeCaracteres(2));
+        Assert.Equal("", caracteres.LeeLinea());
 
         var emoji = new byte[] { 0xF0, 0x9F, 0x98, 0x80, 1 };
         var binary = Path.GetTempFileName();
@@ -28,12 +32,14 @@ public class ArchivoTests
     }
 
     [Fact]
-    public void OneLineOnly_EmptyFileAndMissingFile()
+    public void LinesInTurn_EmptyFileAndMissingFile()
     {
         var path = Path.GetTempFileName();
-        File.WriteAllText(path, "uno\ndos\n");
+        File.WriteAllText(path, "uno\ndos\ntres\n");
         var archivo = new Archivo(path, FileMode.Open, FileAccess.Read);
         Assert.Equal("uno", archivo.LeeLinea());
+        Assert.Equal("dos", archivo.LeeLinea());
+        Assert.Equal(new[] { "tres" }, archivo.LeeLineas().ToArray());
         Assert.Null(archivo.LeeLinea());
 
         Assert.Null(new Archivo(Path.GetTempFileName(), FileMode.Open, FileAccess.Read).LeeArchivoBinario());

@@ -3,6 +3,9 @@ using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
 using CargaLogo.IIOO;
 using Xunit;
 
@@ -14,6 +17,19 @@ public class PrinterTests
     static readonly byte[] Centred = { 0x1D, 0x4C, 0x9B, 0, 0x1D, 0x2F, 0x30, 0x1D, 0x4C, 0, 0 };
 
     static string NewPrinter() => Path.GetTempFileName();
+
+    static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
+
+    [DllImport("libc")]
+    static extern int readlink(string path, byte[] buffer, int size);
+
+    // How many of this process's open files are the printer's device file: none once a job ends.
+    static int OpenHandles(string printer) => Directory.GetFiles("/proc/self/fd").Count(fd =>
+    {
+        var target = new byte[4096];
+        int n = readlink(fd, target, target.Length);
+        return n > 0 && Encoding.UTF8.GetString(target, 0, n) == printer;
+    });
 
     static string LogoFile(int length)
     {
@@ -96,8 +112,8 @@ public class PrinterTests
     public void Impresor2_ImprimeArreglo_SkipsEmptyItems()
     {
         var printer = NewPrinter();
-        Assert.True(new Impresor2 { Impresora = printer }.ImprimeArreglo(new ArrayList { "uno\n", "", "dos\n" }));
-        Assert.Equal("uno\ndos\n", File.ReadAllText(printer));
+        Assert.True(new Impresor2 { Impresora = printer }.ImprimeArreglo(new ArrayList { "uno\n", "", "dós\n" }));
+        Assert.Equal("uno\ndós\n", Latin1.GetString(File.ReadAllBytes(printer)));
     }
 
     [Fact]
@@ -114,19 +130,30 @@ public class PrinterTests
         Assert.True(impresor.ImprimeArreglo(new ArrayList { "b" }, false, true));
         Assert.False(impresor.ImpresionIniciada);
         Assert.Equal("ab", File.ReadAllText(printer));
+        // By default it starts a job only when none is open, and ends the one it printed into.
+        Assert.True(impresor.IniciaImpresion());
+        Assert.True(impresor.ImprimeArreglo(new ArrayList { "c" }));
+        Assert.Equal(0, OpenHandles(printer));
     }
 
     [Fact]
     public void ImpresorDeStrings_Imprime_And_ImprimeArray()
     {
         var printer = NewPrinter();
-        var impresor = new ImpresorDeStrings { Impresora = printer, Texto = "hola\n", ArrayTexto = new ArrayList { "uno\n", "dos\n" } };
+        var impresor = new ImpresorDeStrings { Impresora = printer, Texto = "año\n", ArrayTexto = new ArrayList { "uno\n", "dós\n" } };
+        var principal = Thread.CurrentPrincipal;
         Assert.True(impresor.Imprime());
+        Assert.Same(principal, Thread.CurrentPrincipal);
         Assert.True(impresor.ImprimeArray());
-        Assert.Equal("hola\nuno\ndos\n", File.ReadAllText(printer));
+        Assert.Equal("año\nuno\ndós\n", Latin1.GetString(File.ReadAllBytes(printer)));
         var missing = new ImpresorDeStrings { Impresora = printer + ".no", Texto = "x", ArrayTexto = new ArrayList { "x" } };
         Assert.False(missing.Imprime());
         Assert.False(missing.ImprimeArray());
+        // A failed write still ends the job and closes the printer.
+        var full = new ImpresorDeStrings { Impresora = "/dev/full", Texto = "x", ArrayTexto = new ArrayList { "x" } };
+        Assert.False(full.Imprime());
+        Assert.False(full.ImprimeArray());
+        Assert.Equal(0, OpenHandles("/dev/full"));
     }
 
     [Fact]
