@@ -1569,9 +1569,10 @@ internal partial class Module1
                         }
                         catch (System.OutOfMemoryException)
                         {
-                            // If the full growth fails, a smaller reallocation is tried and the
+                            // If the full growth fails, a smaller reallocation of four more
+                            // 4-byte entries is tried, matching the size added below, and the
                             // end pointer is moved by the same offset as the base.
-                            realloc_base = Marshal.ReAllocHGlobal(new IntPtr(onexitbegin), new IntPtr((int)(((*__pexit_list_size) << 2) + 8))).ToPointer();
+                            realloc_base = Marshal.ReAllocHGlobal(new IntPtr(onexitbegin), new IntPtr((int)(((*__pexit_list_size) << 2) + 16))).ToPointer();
                             onexitend = (delegate*<void>*)((byte*)realloc_base - (byte*)onexitbegin + (byte*)onexitend);
 
                             onexitbegin = (delegate*<void>*)realloc_base;
