@@ -171,14 +171,14 @@ namespace CSEXWBDLMANLib
         private IConnectionPointContainer m_ConnectionPointContainer;
         private System.Collections.ArrayList m_aEventSinkHelpers;
         /// <summary>
-        /// Null until the first add, and null again after the last handler is removed. The add_
-        /// methods use this to decide whether Init must run.
+        /// Null until the first add, and null again after the last handler is removed or the
+        /// provider is disposed. The add_ methods use this to decide whether Init must run.
         /// </summary>
         private IConnectionPoint m_ConnectionPoint;
         /// <summary>
         /// Runs under the provider lock from an add_ method. It always starts a new, empty sink
         /// list. That holds together only because it runs while m_ConnectionPoint is null, and the
-        /// remove_ methods clear both fields at the same time.
+        /// remove_ methods and Dispose clear both fields at the same time.
         /// </summary>
         private void Init()
         {
@@ -825,8 +825,28 @@ namespace CSEXWBDLMANLib
             m_ConnectionPointContainer = (IConnectionPointContainer)container;
         }
 
+        /// <summary>
+        /// Unadvises every sink still connected and releases the connection point, as removing the
+        /// last handler does, so no handler runs after the provider is disposed.
+        /// </summary>
         public void Dispose()
         {
+            Monitor.Enter(this);
+            try
+            {
+                if (m_ConnectionPoint != null)
+                {
+                    foreach (_IcsDLManEvents_SinkHelper _IcsDLManEvents_SinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(_IcsDLManEvents_SinkHelper.m_dwCookie);
+                    Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
+            finally
+            {
+                Monitor.Exit(this);
+            }
             GC.SuppressFinalize(this);
         }
     }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using CSEXWBDLMANLib;
 using CSEXWBDLMANLib.Stubs;
@@ -179,16 +181,23 @@ public class DownloadTests
     }
 
     [Fact]
-    public void RemovingLastHandler_UnadvisesBeforeMonoRefusesRelease()
+    public void RemovingLastHandlerOrDisposing_UnadvisesBeforeMonoRefusesRelease()
     {
-        int removed = 0;
+        int removed = 0, disposed = 0;
         _IcsDLManEvents_OnFileDLProgressEventHandler handler = (int id, string name, int current, int total, ref bool cancel) => removed++;
         Events.add_OnFileDLProgress(handler);
         // With no COM, Mono refuses Marshal.ReleaseComObject on the managed connection point.
         Assert.ThrowsAny<ArgumentException>(() => Events.remove_OnFileDLProgress(handler));
+        // A second provider on the same manager, made as the runtime makes one.
+        var attribute = (ComEventInterfaceAttribute)typeof(_IcsDLManEvents_Event).GetCustomAttributes(typeof(ComEventInterfaceAttribute), false)[0];
+        var provider = (_IcsDLManEvents_Event)Activator.CreateInstance(attribute.EventProvider, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { manager }, null);
+        provider.add_OnFileDLProgress((int id, string name, int current, int total, ref bool cancel) => disposed++);
+        provider.add_OnFileDLEndDownload((id, local, url) => disposed++);
+        Assert.ThrowsAny<ArgumentException>(() => ((IDisposable)provider).Dispose());
         HandleAll();
         Download(new Uri(LocalFile(10)).AbsoluteUri);
         Assert.Contains("Progress", events);
         Assert.Equal(0, removed);
+        Assert.Equal(0, disposed);
     }
 }
