@@ -36,9 +36,9 @@ namespace CargaLogo
 					data[0] = (byte)76;
 					loPrn.EnviarBytesImpresor(data);
 					// Margin low byte; checked throws OverflowException when centro is outside
-					// 0..255, and that exception is not caught here, so it reaches the caller with
-					// the print job left open.
-					data[0] = checked((byte)centro);
+					// 0..255. The print job is ended before that exception reaches the caller.
+					try { data[0] = checked((byte)centro); }
+					catch (OverflowException) { loPrn.TerminaImpresion(); throw; }
 					loPrn.EnviarBytesImpresor(data);
 					// Margin high byte is always zero, so the left margin tops out at 255 units.
 					data[0] = (byte)0;
@@ -142,8 +142,8 @@ namespace CargaLogo
                     byte[] data2 = new byte[4];
                     data2[0] = (byte)29;
                     data2[1] = (byte)42;
-                    // Checked casts throw when fl or gp exceed 255; the catch below turns that
-                    // into the returned message.
+                    // Checked casts throw when fl or gp exceed 255; the catch below ends the job
+                    // and turns that into the returned message.
                     data2[2] = checked((byte)(fl));
                     data2[3] = checked((byte)(gp));
 
@@ -166,6 +166,9 @@ namespace CargaLogo
             }
             catch (Exception oExc)
             {
+                // The print job and the logo file are not left open.
+                osPrn.TerminaImpresion();
+                if (sr != null) sr.Close();
                 lcRet = oExc.Message;
             }
             return lcRet;
