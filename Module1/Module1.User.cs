@@ -10,42 +10,42 @@ internal partial class Module1
     /// </summary>
     internal static unsafe MrUser* ConstructMrUser(MrUser* p, Amazon.RegionEndpoint region, string identityPoolId, string company, string deviceId, Amazon.Extensions.CognitoAuthentication.CognitoUser user)
     {
-        SetRegion(AllocRegion(((ae*)p)), region);
-        SetString(AllocHandleString(((af*)((byte*)p + 12))), identityPoolId);
-        SetString(AllocHandleString(((af*)((byte*)p + 16))), company);
-        SetString(AllocHandleString(((af*)((byte*)p + 20))), deviceId);
-        AllocHandleString(((af*)((byte*)p + 24)));
-        SetCognitoUser(AllocCognitoUser(((ad*)((byte*)p + 28))), user);
+        SetRegion(AllocRegion(((RegionHandle*)p)), region);
+        SetString(AllocHandleString(((StringHandle*)((byte*)p + 12))), identityPoolId);
+        SetString(AllocHandleString(((StringHandle*)((byte*)p + 16))), company);
+        SetString(AllocHandleString(((StringHandle*)((byte*)p + 20))), deviceId);
+        AllocHandleString(((StringHandle*)((byte*)p + 24)));
+        SetCognitoUser(AllocCognitoUser(((CognitoUserHandle*)((byte*)p + 28))), user);
         *((byte*)p + 32) = (byte)(user != null ? 1 : 0);
-        AllocServerType(((ac*)((byte*)p + 36)));
-        AllocServerObject(((ab*)((byte*)p + 40)));
-        AllocServerInfo(((y*)((byte*)p + 52)));
-        AllocDynamoClient(((x*)((byte*)p + 56)));
-        AllocTable(((w*)((byte*)p + 60)));
-        AllocTable(((w*)((byte*)p + 64)));
+        AllocServerType(((ServerTypeHandle*)((byte*)p + 36)));
+        AllocServerObject(((ServerObjectHandle*)((byte*)p + 40)));
+        AllocServerInfo(((ServerInfoHandle*)((byte*)p + 52)));
+        AllocDynamoClient(((DynamoClientHandle*)((byte*)p + 56)));
+        AllocTable(((TableHandle*)((byte*)p + 60)));
+        AllocTable(((TableHandle*)((byte*)p + 64)));
         return p;
     }
 
-    internal static unsafe ae* AllocRegion(ae* p)
+    internal static unsafe RegionHandle* AllocRegion(RegionHandle* p)
     {
         *(int*)p = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return p;
     }
 
-    internal static unsafe ae* SetRegion(ae* p, Amazon.RegionEndpoint t)
+    internal static unsafe RegionHandle* SetRegion(RegionHandle* p, Amazon.RegionEndpoint t)
     {
         GCHandle handle = GCHandle.FromIntPtr(new System.IntPtr(*(int*)p));
         handle.Target = t;
         return p;
     }
 
-    internal static unsafe x* AllocDynamoClient(x* p)
+    internal static unsafe DynamoClientHandle* AllocDynamoClient(DynamoClientHandle* p)
     {
         *(int*)p = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return p;
     }
 
-    internal static unsafe w* AllocTable(w* p)
+    internal static unsafe TableHandle* AllocTable(TableHandle* p)
     {
         *(int*)p = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return p;
@@ -57,9 +57,9 @@ internal partial class Module1
     /// </summary>
     internal static unsafe DynamoDbBatchWrite* lo(DynamoDbBatchWrite* p)
     {
-        AllocBatchWrite((bl*)p);
+        AllocBatchWrite((BatchWriteHandle*)p);
         Amazon.DynamoDBv2.DocumentModel.Table table = (Amazon.DynamoDBv2.DocumentModel.Table)Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(new Amazon.DynamoDBv2.AmazonDynamoDBClient(), "mrapp");
-        SetBatchWrite((bl*)p, (Amazon.DynamoDBv2.DocumentModel.DocumentBatchWrite)table.CreateBatchWrite());
+        SetBatchWrite((BatchWriteHandle*)p, (Amazon.DynamoDBv2.DocumentModel.DocumentBatchWrite)table.CreateBatchWrite());
         return p;
     }
 }

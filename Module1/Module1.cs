@@ -303,16 +303,16 @@ internal partial class Module1
     {
         // Offset 28 holds the signed-in user, offset 12 the identity pool id and offset 0 the
         // region. The credentials are rebuilt on every call.
-        return GetCognitoUser(((ad*)((byte*)p + 28))).GetCognitoAWSCredentials(GetString(((af*)((byte*)p + 12))), GetRegion(((ae*)p)));
+        return GetCognitoUser(((CognitoUserHandle*)((byte*)p + 28))).GetCognitoAWSCredentials(GetString(((StringHandle*)((byte*)p + 12))), GetRegion(((RegionHandle*)p)));
     }
 
     internal static unsafe string GetDeviceId(MrUser* p)
     {
-        return GetString(((af*)((byte*)p + 20)));
+        return GetString(((StringHandle*)((byte*)p + 20)));
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe Amazon.Extensions.CognitoAuthentication.CognitoUser GetCognitoUser(ad* p)
+    internal static unsafe Amazon.Extensions.CognitoAuthentication.CognitoUser GetCognitoUser(CognitoUserHandle* p)
     {
         // Each handle slot is a 32-bit int produced by GCHandle.ToIntPtr. It must come from an
         // Alloc call and must not have been freed yet.
@@ -321,7 +321,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe ad* SetCognitoUser(ad* p, Amazon.Extensions.CognitoAuthentication.CognitoUser t)
+    internal static unsafe CognitoUserHandle* SetCognitoUser(CognitoUserHandle* p, Amazon.Extensions.CognitoAuthentication.CognitoUser t)
     {
         // This only replaces the target of the existing handle. No new handle is allocated and
         // nothing is released.
@@ -331,20 +331,20 @@ internal partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe Amazon.RegionEndpoint GetRegion(ae* p)
+    internal static unsafe Amazon.RegionEndpoint GetRegion(RegionHandle* p)
     {
         return (Amazon.RegionEndpoint)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe string GetString(af* p)
+    internal static unsafe string GetString(StringHandle* p)
     {
         return (string)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe af* SetString(af* p, string t)
+    internal static unsafe StringHandle* SetString(StringHandle* p, string t)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
         handle.Target = t;
@@ -353,7 +353,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeString(af* p)
+    internal static unsafe void FreeString(StringHandle* p)
     {
         // The slot is zeroed after Free so that the dead handle is not read again.
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
@@ -437,7 +437,7 @@ internal partial class Module1
         // Unknown keys return defData. "IsLoginOk" answers from the flag at offset 32.
         if ((data) == ("Empresa"))
         {
-            return GetString(((af*)((byte*)p + 16)));
+            return GetString(((StringHandle*)((byte*)p + 16)));
         }
         if ((data) == ("Version"))
         {
@@ -461,7 +461,7 @@ internal partial class Module1
         }
         if ((data) == ("LastError"))
         {
-            return GetString(((af*)((byte*)p + 24)));
+            return GetString(((StringHandle*)((byte*)p + 24)));
         }
         return defData;
     }
@@ -470,11 +470,11 @@ internal partial class Module1
     {
         // The client and both tables are created together, only on first use. Later calls reuse
         // them even if the credentials change.
-        if ((GetDynamoClient(((x*)((byte*)p + 56)))) == (null))
+        if ((GetDynamoClient(((DynamoClientHandle*)((byte*)p + 56)))) == (null))
         {
-            SetDynamoClient(((x*)((byte*)p + 56)), new Amazon.DynamoDBv2.AmazonDynamoDBClient(GetCognitoCredentials(p), GetRegion(((ae*)p))));
-            SetTable(((w*)((byte*)p + 60)), (Amazon.DynamoDBv2.DocumentModel.Table)Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(GetDynamoClient(((x*)((byte*)p + 56))), "mrapp"));
-            SetTable(((w*)((byte*)p + 64)), (Amazon.DynamoDBv2.DocumentModel.Table)Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(GetDynamoClient(((x*)((byte*)p + 56))), "mrcat"));
+            SetDynamoClient(((DynamoClientHandle*)((byte*)p + 56)), new Amazon.DynamoDBv2.AmazonDynamoDBClient(GetCognitoCredentials(p), GetRegion(((RegionHandle*)p))));
+            SetTable(((TableHandle*)((byte*)p + 60)), (Amazon.DynamoDBv2.DocumentModel.Table)Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(GetDynamoClient(((DynamoClientHandle*)((byte*)p + 56))), "mrapp"));
+            SetTable(((TableHandle*)((byte*)p + 64)), (Amazon.DynamoDBv2.DocumentModel.Table)Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(GetDynamoClient(((DynamoClientHandle*)((byte*)p + 56))), "mrcat"));
         }
     }
 
@@ -492,7 +492,7 @@ internal partial class Module1
             expr.ExpressionAttributeNames = new System.Collections.Generic.Dictionary<string, string>();
             expr.ExpressionAttributeNames.Add("#ID", "pk");
             cfg.ConditionalExpression = expr;
-            Amazon.DynamoDBv2.DocumentModel.Document returnItem = GetTable(((w*)((byte*)p + 60))).PutItem(pszDoc, cfg);
+            Amazon.DynamoDBv2.DocumentModel.Document returnItem = GetTable(((TableHandle*)((byte*)p + 60))).PutItem(pszDoc, cfg);
             return "Ok";
         }
         catch (Amazon.DynamoDBv2.Model.ConditionalCheckFailedException)
@@ -512,7 +512,7 @@ internal partial class Module1
             EnsureDynamoDb(p);
             Amazon.DynamoDBv2.DocumentModel.Document pszDoc = Amazon.DynamoDBv2.DocumentModel.Document.FromJson(jSon);
             Amazon.DynamoDBv2.DocumentModel.UpdateItemOperationConfig cfg = new Amazon.DynamoDBv2.DocumentModel.UpdateItemOperationConfig();
-            Amazon.DynamoDBv2.DocumentModel.Document returnItem = GetTable(((w*)((byte*)p + 60))).UpdateItem(pszDoc, cfg);
+            Amazon.DynamoDBv2.DocumentModel.Document returnItem = GetTable(((TableHandle*)((byte*)p + 60))).UpdateItem(pszDoc, cfg);
             return "Ok";
         }
         catch (Amazon.DynamoDBv2.Model.ResourceNotFoundException ok)
@@ -532,7 +532,7 @@ internal partial class Module1
             EnsureDynamoDb(p);
             Amazon.DynamoDBv2.DocumentModel.Document pszDoc = Amazon.DynamoDBv2.DocumentModel.Document.FromJson(jSon);
             Amazon.DynamoDBv2.DocumentModel.UpdateItemOperationConfig cfg = new Amazon.DynamoDBv2.DocumentModel.UpdateItemOperationConfig();
-            Amazon.DynamoDBv2.DocumentModel.Document returnItem = GetTable(((w*)((byte*)p + 64))).UpdateItem(pszDoc, cfg);
+            Amazon.DynamoDBv2.DocumentModel.Document returnItem = GetTable(((TableHandle*)((byte*)p + 64))).UpdateItem(pszDoc, cfg);
             return "Ok";
         }
         catch (Amazon.DynamoDBv2.Model.ResourceNotFoundException ok)
@@ -551,7 +551,7 @@ internal partial class Module1
         {
             EnsureDynamoDb(p);
             Amazon.DynamoDBv2.DocumentModel.DeleteItemOperationConfig cfg = new Amazon.DynamoDBv2.DocumentModel.DeleteItemOperationConfig();
-            GetTable(((w*)((byte*)p + 60))).DeleteItem(pk, sk, cfg);
+            GetTable(((TableHandle*)((byte*)p + 60))).DeleteItem(pk, sk, cfg);
         }
         catch (System.Exception ex)
         {
@@ -566,7 +566,7 @@ internal partial class Module1
         {
             EnsureDynamoDb(p);
             Amazon.DynamoDBv2.DocumentModel.GetItemOperationConfig config = new Amazon.DynamoDBv2.DocumentModel.GetItemOperationConfig();
-            Amazon.DynamoDBv2.DocumentModel.Document item = GetTable(((w*)((byte*)p + 60))).GetItem(pk, sk, config);
+            Amazon.DynamoDBv2.DocumentModel.Document item = GetTable(((TableHandle*)((byte*)p + 60))).GetItem(pk, sk, config);
             // If no item matches, the exception message from this call is returned instead of
             // JSON.
             return item.ToJsonPretty();
@@ -596,7 +596,7 @@ internal partial class Module1
             {
                 filter.AddCondition("sk", Amazon.DynamoDBv2.DocumentModel.QueryOperator.Between, sk1, sk2);
             }
-            Amazon.DynamoDBv2.DocumentModel.Search search = (Amazon.DynamoDBv2.DocumentModel.Search)GetTable(((w*)((byte*)p + 60))).Query(filter);
+            Amazon.DynamoDBv2.DocumentModel.Search search = (Amazon.DynamoDBv2.DocumentModel.Search)GetTable(((TableHandle*)((byte*)p + 60))).Query(filter);
             System.Collections.Generic.List<Amazon.DynamoDBv2.DocumentModel.Document> documentSet = new System.Collections.Generic.List<Amazon.DynamoDBv2.DocumentModel.Document>();
             // Results are collected page by page until the search reports that it is done, so the
             // whole key range is held in memory.
@@ -629,14 +629,14 @@ internal partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe Amazon.DynamoDBv2.DocumentModel.Table GetTable(w* p)
+    internal static unsafe Amazon.DynamoDBv2.DocumentModel.Table GetTable(TableHandle* p)
     {
         return (Amazon.DynamoDBv2.DocumentModel.Table)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe w* SetTable(w* p, Amazon.DynamoDBv2.DocumentModel.Table t)
+    internal static unsafe TableHandle* SetTable(TableHandle* p, Amazon.DynamoDBv2.DocumentModel.Table t)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
         handle.Target = t;
@@ -644,20 +644,20 @@ internal partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe Amazon.DynamoDBv2.AmazonDynamoDBClient GetDynamoClientValue(x* p)
+    internal static unsafe Amazon.DynamoDBv2.AmazonDynamoDBClient GetDynamoClientValue(DynamoClientHandle* p)
     {
         return (Amazon.DynamoDBv2.AmazonDynamoDBClient)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe Amazon.DynamoDBv2.AmazonDynamoDBClient GetDynamoClient(x* p)
+    internal static unsafe Amazon.DynamoDBv2.AmazonDynamoDBClient GetDynamoClient(DynamoClientHandle* p)
     {
         return (Amazon.DynamoDBv2.AmazonDynamoDBClient)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe x* SetDynamoClient(x* p, Amazon.DynamoDBv2.AmazonDynamoDBClient t)
+    internal static unsafe DynamoClientHandle* SetDynamoClient(DynamoClientHandle* p, Amazon.DynamoDBv2.AmazonDynamoDBClient t)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
         handle.Target = t;
@@ -775,7 +775,7 @@ internal partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe System.IO.StreamWriter GetStreamWriter(bk* p)
+    internal static unsafe System.IO.StreamWriter GetStreamWriter(StreamWriterHandle* p)
     {
         return (System.IO.StreamWriter)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
@@ -895,7 +895,7 @@ internal partial class Module1
         try
         {
             // Success returns "Ok" and any failure returns the exception message.
-            GetBatchWrite(((bl*)p)).Execute();
+            GetBatchWrite(((BatchWriteHandle*)p)).Execute();
             return "Ok";
         }
         catch (Amazon.DynamoDBv2.AmazonDynamoDBException ex)
@@ -943,7 +943,7 @@ internal partial class Module1
         if ((p) != (0))
         {
             // The managed handle is released before the native block that holds it.
-            FreeBatchWrite(((bl*)p));
+            FreeBatchWrite(((BatchWriteHandle*)p));
             delete((void*)p, 4);
         }
     }
@@ -953,18 +953,18 @@ internal partial class Module1
         // The input must be null-terminated. new string(sbyte*) decodes it with the system ANSI
         // code page.
         Amazon.DynamoDBv2.DocumentModel.Document document = Amazon.DynamoDBv2.DocumentModel.Document.FromJson(new string(json));
-        GetBatchWrite(((bl*)p)).AddDocumentToPut(document);
+        GetBatchWrite(((BatchWriteHandle*)p)).AddDocumentToPut(document);
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe Amazon.DynamoDBv2.DocumentModel.DocumentBatchWrite GetBatchWrite(bl* p)
+    internal static unsafe Amazon.DynamoDBv2.DocumentModel.DocumentBatchWrite GetBatchWrite(BatchWriteHandle* p)
     {
         return (Amazon.DynamoDBv2.DocumentModel.DocumentBatchWrite)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe bl* SetBatchWrite(bl* p, Amazon.DynamoDBv2.DocumentModel.DocumentBatchWrite t)
+    internal static unsafe BatchWriteHandle* SetBatchWrite(BatchWriteHandle* p, Amazon.DynamoDBv2.DocumentModel.DocumentBatchWrite t)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
         handle.Target = t;
@@ -973,7 +973,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeBatchWrite(bl* p)
+    internal static unsafe void FreeBatchWrite(BatchWriteHandle* p)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
         *(int*)p = 0;
@@ -982,7 +982,7 @@ internal partial class Module1
 
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe bl* AllocBatchWrite(bl* p)
+    internal static unsafe BatchWriteHandle* AllocBatchWrite(BatchWriteHandle* p)
     {
         *(int*)p = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return p;
@@ -990,7 +990,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeStreamWriter(bk* p)
+    internal static unsafe void FreeStreamWriter(StreamWriterHandle* p)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
         *(int*)p = 0;
@@ -999,7 +999,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeTable(w* p)
+    internal static unsafe void FreeTable(TableHandle* p)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
         *(int*)p = 0;
@@ -1008,7 +1008,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeDynamoClient(x* p)
+    internal static unsafe void FreeDynamoClient(DynamoClientHandle* p)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
         *(int*)p = 0;
@@ -1017,7 +1017,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeServerInfo(y* p)
+    internal static unsafe void FreeServerInfo(ServerInfoHandle* p)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
         *(int*)p = 0;
@@ -1026,7 +1026,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecuritySafeCritical]
-    internal static unsafe y* AllocServerInfo(y* p)
+    internal static unsafe ServerInfoHandle* AllocServerInfo(ServerInfoHandle* p)
     {
         *(int*)p = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return p;
@@ -1034,7 +1034,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeResponse(z* p)
+    internal static unsafe void FreeResponse(ResponseHandle* p)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
         *(int*)p = 0;
@@ -1043,7 +1043,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecuritySafeCritical]
-    internal static unsafe z* AllocResponse(z* p)
+    internal static unsafe ResponseHandle* AllocResponse(ResponseHandle* p)
     {
         *(int*)p = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return p;
@@ -1051,7 +1051,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeLambdaClient(aa* p)
+    internal static unsafe void FreeLambdaClient(LambdaClientHandle* p)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
         *(int*)p = 0;
@@ -1060,7 +1060,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecuritySafeCritical]
-    internal static unsafe aa* AllocLambdaClient(aa* p)
+    internal static unsafe LambdaClientHandle* AllocLambdaClient(LambdaClientHandle* p)
     {
         *(int*)p = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return p;
@@ -1068,7 +1068,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe ab* SetServerObject(ab* p, object t)
+    internal static unsafe ServerObjectHandle* SetServerObject(ServerObjectHandle* p, object t)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
         handle.Target = t;
@@ -1077,7 +1077,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeServerObject(ab* p)
+    internal static unsafe void FreeServerObject(ServerObjectHandle* p)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
         *(int*)p = 0;
@@ -1086,21 +1086,21 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecuritySafeCritical]
-    internal static unsafe ab* AllocServerObject(ab* p)
+    internal static unsafe ServerObjectHandle* AllocServerObject(ServerObjectHandle* p)
     {
         *(int*)p = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return p;
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe System.Type GetServerTypeValue(ac* p)
+    internal static unsafe System.Type GetServerTypeValue(ServerTypeHandle* p)
     {
         return (System.Type)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe ac* SetServerType(ac* p, System.Type t)
+    internal static unsafe ServerTypeHandle* SetServerType(ServerTypeHandle* p, System.Type t)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
         handle.Target = t;
@@ -1109,7 +1109,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeServerType(ac* p)
+    internal static unsafe void FreeServerType(ServerTypeHandle* p)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
         *(int*)p = 0;
@@ -1118,7 +1118,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecuritySafeCritical]
-    internal static unsafe ac* AllocServerType(ac* p)
+    internal static unsafe ServerTypeHandle* AllocServerType(ServerTypeHandle* p)
     {
         *(int*)p = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return p;
@@ -1126,7 +1126,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeCognitoUser(ad* p)
+    internal static unsafe void FreeCognitoUser(CognitoUserHandle* p)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
         *(int*)p = 0;
@@ -1135,7 +1135,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecuritySafeCritical]
-    internal static unsafe ad* AllocCognitoUser(ad* p)
+    internal static unsafe CognitoUserHandle* AllocCognitoUser(CognitoUserHandle* p)
     {
         *(int*)p = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return p;
@@ -1143,7 +1143,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeRegion(ae* p)
+    internal static unsafe void FreeRegion(RegionHandle* p)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
         *(int*)p = 0;
@@ -1172,7 +1172,7 @@ internal partial class Module1
         object[] sasArgs;
         ServerData3 server = null;
         // The first server whose name matches is used, and null entries are skipped.
-        foreach (ServerData3 s in GetServerInfo(((y*)((byte*)p + 52))).Servers)
+        foreach (ServerData3 s in GetServerInfo(((ServerInfoHandle*)((byte*)p + 52))).Servers)
         {
             if ((s) != (null))
             {
@@ -1195,25 +1195,25 @@ internal partial class Module1
         sasArgs = new object[]{url5, str1, str2};
         // The token method is found by name through reflection on the type at offset 36 and
         // invoked on the object at offset 40.
-        string sasToken5 = GetServerType(((ac*)((byte*)p + 36))).GetMethod("GenerateSasToken").Invoke(GetServerObject(((ab*)((byte*)p + 40))), sasArgs).ToString();
+        string sasToken5 = GetServerType(((ServerTypeHandle*)((byte*)p + 36))).GetMethod("GenerateSasToken").Invoke(GetServerObject(((ServerObjectHandle*)((byte*)p + 40))), sasArgs).ToString();
         System.Console.WriteLine("Token SAS generado.");
         return sasToken5;
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe ServerInfoResponse3 GetServerInfo(y* p)
+    internal static unsafe ServerInfoResponse3 GetServerInfo(ServerInfoHandle* p)
     {
         return (ServerInfoResponse3)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe object GetServerObject(ab* p)
+    internal static unsafe object GetServerObject(ServerObjectHandle* p)
     {
         return GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe System.Type GetServerType(ac* p)
+    internal static unsafe System.Type GetServerType(ServerTypeHandle* p)
     {
         return (System.Type)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
@@ -1229,10 +1229,10 @@ internal partial class Module1
             {
                 throw new System.Exception("El usuario no esta autentificado");
             }
-            Amazon.S3.AmazonS3Client s3Client = new Amazon.S3.AmazonS3Client(GetCognitoCredentials(p), GetRegion(((ae*)p)));
+            Amazon.S3.AmazonS3Client s3Client = new Amazon.S3.AmazonS3Client(GetCognitoCredentials(p), GetRegion(((RegionHandle*)p)));
             Amazon.S3.Model.ListObjectsV2Request listObjectRequest = new Amazon.S3.Model.ListObjectsV2Request();
             listObjectRequest.BucketName = "mrapp";
-            af* _uri_user = (af*)((byte*)p + 16);
+            StringHandle* _uri_user = (StringHandle*)((byte*)p + 16);
             listObjectRequest.Prefix = System.String.Format("{0}/{1}", GetString(_uri_user), key);
             // The prefix is "{user}/{key}", and this length strips "user/" from each key. For
             // example, user "acme" gives 5, so "acme/docs/a.txt" becomes "docs/a.txt".
@@ -1272,10 +1272,10 @@ internal partial class Module1
         usr = ((MrUser*)((byte*)p + 52));
         // Null servers are skipped and missing fields get placeholder values. With no server info
         // the result is "[]".
-        if ((GetServerInfoValue(((y*)usr))) != (null) &&  (GetServerInfo(((y*)usr))).Servers != (null))
+        if ((GetServerInfoValue(((ServerInfoHandle*)usr))) != (null) &&  (GetServerInfo(((ServerInfoHandle*)usr))).Servers != (null))
         {
             System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>> servers = new System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>>();
-            foreach (ServerData3 s in GetServerInfo(((y*)usr)).Servers)
+            foreach (ServerData3 s in GetServerInfo(((ServerInfoHandle*)usr)).Servers)
             {
                 if ((s) != (null))
                 {
@@ -1293,7 +1293,7 @@ internal partial class Module1
     internal static unsafe string GetServerUrl(MrUser* p)
     {
         // Returns an empty string when not logged in.
-        return (!(*(bool*)((byte*)p + 32)) ? "" : GetServerInfo(((y*)((byte*)p + 52))).ServerInfo.Url);
+        return (!(*(bool*)((byte*)p + 32)) ? "" : GetServerInfo(((ServerInfoHandle*)((byte*)p + 52))).ServerInfo.Url);
     }
 
     internal static unsafe string AddRoute(MrUser* p, string method, string path, string clsName, string methName, string jsd)
@@ -1302,14 +1302,14 @@ internal partial class Module1
         args = new object[]{method, path, clsName, methName, jsd};
         // The string returned by the reflected call is passed through, and a missing method makes
         // this call throw.
-        return ((string)(GetServerType(((ac*)((byte*)p + 36))).GetMethod("AddRoute").Invoke(GetServerObject(((ab*)((byte*)p + 40))), args)));
+        return ((string)(GetServerType(((ServerTypeHandle*)((byte*)p + 36))).GetMethod("AddRoute").Invoke(GetServerObject(((ServerObjectHandle*)((byte*)p + 40))), args)));
     }
 
     internal static unsafe string GetRoutesInfo(MrUser* p, int tipo)
     {
         object[] args;
         args = new object[]{tipo};
-        return ((string)(GetServerType(((ac*)((byte*)p + 36))).GetMethod("GetRoutesInfo").Invoke(GetServerObject(((ab*)((byte*)p + 40))), args)));
+        return ((string)(GetServerType(((ServerTypeHandle*)((byte*)p + 36))).GetMethod("GetRoutesInfo").Invoke(GetServerObject(((ServerObjectHandle*)((byte*)p + 40))), args)));
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -1319,36 +1319,36 @@ internal partial class Module1
         // On failure the reason is stored at offset 24, which GetInfo returns as "LastError".
         if (*((byte*)p + 32) == 0)
         {
-            SetString(((af*)((byte*)p + 24)), "No esta autentificado");
+            SetString(((StringHandle*)((byte*)p + 24)), "No esta autentificado");
             return false;
         }
         MrUser* _server_url = ((MrUser*)((byte*)p + 52));
         // A server starts only when this machine has server info with a non-empty URL.
-        if (((GetServerInfo(((y*)_server_url))).ServerInfo != null) &&  ((GetServerInfo(((y*)_server_url))).ServerInfo.Url) != (""))
+        if (((GetServerInfo(((ServerInfoHandle*)_server_url))).ServerInfo != null) &&  ((GetServerInfo(((ServerInfoHandle*)_server_url))).ServerInfo.Url) != (""))
         {
-            string url5 = (GetServerInfo(((y*)_server_url))).ServerInfo.Url;
+            string url5 = (GetServerInfo(((ServerInfoHandle*)_server_url))).ServerInfo.Url;
             string str1 = "rmsal";
-            string str2 = (GetServerInfo(((y*)_server_url))).ServerInfo.Rmsal;
+            string str2 = (GetServerInfo(((ServerInfoHandle*)_server_url))).ServerInfo.Rmsal;
             string redir1 = RedirectTo;
             args = new object[]{url5, str1, str2, redir1};
-            return ((bool)(GetServerType(((ac*)((byte*)p + 36))).GetMethod("LevantaServidor3").Invoke(GetServerObject(((ab*)((byte*)p + 40))), args)));
+            return ((bool)(GetServerType(((ServerTypeHandle*)((byte*)p + 36))).GetMethod("LevantaServidor3").Invoke(GetServerObject(((ServerObjectHandle*)((byte*)p + 40))), args)));
         }
         else
         {
-            SetString(((af*)((byte*)p + 24)), "Este equipo no esta configurado para ser un servidor");
+            SetString(((StringHandle*)((byte*)p + 24)), "Este equipo no esta configurado para ser un servidor");
             return false;
         }
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe ServerInfoResponse3 GetServerInfoValue(y* p)
+    internal static unsafe ServerInfoResponse3 GetServerInfoValue(ServerInfoHandle* p)
     {
         return (ServerInfoResponse3)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe y* SetServerInfo(y* p, ServerInfoResponse3 t)
+    internal static unsafe ServerInfoHandle* SetServerInfo(ServerInfoHandle* p, ServerInfoResponse3 t)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
         handle.Target = t;
@@ -1762,7 +1762,7 @@ internal partial class Module1
     [System.Security.SecuritySafeCritical]
     internal static unsafe void InitializeDefaultDomain(b.LanguageSupport* p)
     {
-        SetHandleString(((af*)p), "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        SetHandleString(((StringHandle*)p), "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         ou();
     }
 
@@ -1770,7 +1770,7 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe void InitializeUninitializer(b.LanguageSupport* p)
     {
-        SetHandleString(((af*)p), "The C++ module failed to load during registration for the unload events.\n");
+        SetHandleString(((StringHandle*)p), "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new System.EventHandler(DomainUnload));
     }
 
@@ -1841,14 +1841,14 @@ internal partial class Module1
     [System.Security.SecurityCritical]
     internal static unsafe b.LanguageSupport* ConstructLanguageSupport(b.LanguageSupport* p)
     {
-        AllocHandleString(((af*)p));
+        AllocHandleString(((StringHandle*)p));
         return p;
     }
 
     [System.Security.SecurityCritical]
     internal static unsafe void DestructLanguageSupport(b.LanguageSupport* p)
     {
-        FreeHandleString(((af*)p));
+        FreeHandleString(((StringHandle*)p));
     }
 
     [System.Security.SecurityCritical]
@@ -1863,7 +1863,7 @@ internal partial class Module1
         {
             // The message is set before each stage so that a failure reports the stage that was
             // reached.
-            SetHandleString(((af*)p), "The C++ module failed to load.\n");
+            SetHandleString(((StringHandle*)p), "The C++ module failed to load.\n");
 
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             // The counter is incremented in a finally block so that an asynchronous abort cannot
@@ -1886,19 +1886,19 @@ internal partial class Module1
             {
                 Cleanup(p, ex);
             }
-            ThrowModuleLoadException(GetHandleString(((af*)p)), ex);
+            ThrowModuleLoadException(GetHandleString(((StringHandle*)p)), ex);
         }
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe string GetHandleString(af* p)
+    internal static unsafe string GetHandleString(StringHandle* p)
     {
         return (string)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe af* SetHandleString(af* p, string t)
+    internal static unsafe StringHandle* SetHandleString(StringHandle* p, string t)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
         handle.Target = t;
@@ -1907,7 +1907,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeHandleString(af* p)
+    internal static unsafe void FreeHandleString(StringHandle* p)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
         *(int*)p = 0;
@@ -1916,7 +1916,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecuritySafeCritical]
-    internal static unsafe af* AllocHandleString(af* p)
+    internal static unsafe StringHandle* AllocHandleString(StringHandle* p)
     {
         *(int*)p = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return p;

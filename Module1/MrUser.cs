@@ -12,51 +12,51 @@ internal struct MrUser { }
 
 /// <summary>Handle slot of the Cognito user.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct ad { }
+internal struct CognitoUserHandle { }
 
 /// <summary>Handle slot of the region.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct ae { }
+internal struct RegionHandle { }
 
 /// <summary>Handle slot of a string.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct af { }
+internal struct StringHandle { }
 
 /// <summary>Handle slot of a DynamoDB table.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct w { }
+internal struct TableHandle { }
 
 /// <summary>Handle slot of the DynamoDB client.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct x { }
+internal struct DynamoClientHandle { }
 
 /// <summary>Handle slot of the server info.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct y { }
+internal struct ServerInfoHandle { }
 
 /// <summary>Handle slot of a response.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct z { }
+internal struct ResponseHandle { }
 
 /// <summary>Handle slot of the Lambda client.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct aa { }
+internal struct LambdaClientHandle { }
 
 /// <summary>Handle slot of the server object.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct ab { }
+internal struct ServerObjectHandle { }
 
 /// <summary>Handle slot of the server type.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct ac { }
+internal struct ServerTypeHandle { }
 
 /// <summary>Handle slot of a stream writer.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct bk { }
+internal struct StreamWriterHandle { }
 
 /// <summary>Handle slot of a DynamoDB batch write.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct bl { }
+internal struct BatchWriteHandle { }
 
 /// <summary>A batch write: one handle slot.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]

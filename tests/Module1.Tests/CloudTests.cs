@@ -47,9 +47,9 @@ public unsafe class CloudTests
     MrUser* User(bool signedIn = true, ServerData3 info = null, params ServerData3[] servers)
     {
         var user = Module1.ConstructMrUser((MrUser*)Module1.@new(68), Region, "pool-1", company, "device-7", signedIn ? new CognitoUser("ana") : null);
-        Module1.SetServerType((ac*)((byte*)user + 36), typeof(ServerStandIn));
-        Module1.SetServerObject((ab*)((byte*)user + 40), server);
-        Module1.SetServerInfo((y*)((byte*)user + 52), new ServerInfoResponse3 { ServerInfo = info ?? new ServerData3 { Url = "" }, Servers = servers.ToList() });
+        Module1.SetServerType((ServerTypeHandle*)((byte*)user + 36), typeof(ServerStandIn));
+        Module1.SetServerObject((ServerObjectHandle*)((byte*)user + 40), server);
+        Module1.SetServerInfo((ServerInfoHandle*)((byte*)user + 52), new ServerInfoResponse3 { ServerInfo = info ?? new ServerData3 { Url = "" }, Servers = servers.ToList() });
         return user;
     }
 
