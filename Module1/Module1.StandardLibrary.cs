@@ -26,8 +26,8 @@ internal partial class Module1
 			while (*(sbyte*)f != 0);
 		}
 		int i = (int)((nint)f - (nint)arg);
-		bnm(@out, (sbyte*)arg, (uint)i);
-		bnm(@out, bih((std.fh*)b), (uint)(*(int*)((nint)b + 16)));
+		AppendChars(@out, (sbyte*)arg, (uint)i);
+		AppendChars(@out, GetStringData((std.fh*)b), (uint)(*(int*)((nint)b + 16)));
 		cyd(@out, c, e);
 	}
 	
@@ -67,8 +67,8 @@ internal partial class Module1
 			while (*(sbyte*)c != 0);
 		}
 		int e = (int)((nint)c - (nint)arg);
-		bnm(@out, (sbyte*)arg, (uint)e);
-		bnm(@out, bih((std.fh*)b), (uint)(*(int*)((nint)b + 16)));
+		AppendChars(@out, (sbyte*)arg, (uint)e);
+		AppendChars(@out, GetStringData((std.fh*)b), (uint)(*(int*)((nint)b + 16)));
 	}
 	
     internal static unsafe void cix(std.jz* _First, std.jz* _Last)
@@ -102,7 +102,7 @@ internal partial class Module1
 	
     internal static unsafe void cjm(std.nb* __unnamed000, std.dq* _Ptr, std.dq* b)
 	{
-		bia(_Ptr, b);
+		CopyString(_Ptr, b);
 	}
 	
     internal static unsafe nlohmann.json_abi_v3_11_3.ln* cjn(std.oi* _Al, uint* _Count)
@@ -172,7 +172,7 @@ internal partial class Module1
 		// more wraps past uint.MaxValue.
 		if (_Count > 134217727u)
 		{
-			bfw();
+			ThrowBadArrayNewLength();
 		}
 		return _Count * 32u;
 	}
@@ -183,7 +183,7 @@ internal partial class Module1
 		// element size of 12.
 		if (_Count > 357913941u)
 		{
-			bfw();
+			ThrowBadArrayNewLength();
 		}
 		return _Count * 12u;
 	}
@@ -193,7 +193,7 @@ internal partial class Module1
 		// 536870911 is uint.MaxValue / 8; above it the multiplication by 8 would overflow.
 		if (_Count > 536870911u)
 		{
-			bfw();
+			ThrowBadArrayNewLength();
 		}
 		return _Count * 8u;
 	}
@@ -219,7 +219,7 @@ internal partial class Module1
 		// 178956970 is uint.MaxValue / 24; larger counts would wrap the 24-byte element size.
 		if (_Count > 178956970u)
 		{
-			bfw();
+			ThrowBadArrayNewLength();
 		}
 		return _Count * 24u;
 	}
@@ -565,7 +565,7 @@ internal partial class Module1
 	{
 		if ((int)cok(b) == *(int*)((nint)b + 4))
 		{
-			bkj();
+			ThrowMapSetTooLong();
 		}
 	}
 	
@@ -575,7 +575,7 @@ internal partial class Module1
 		// byte size still fits in 32 bits.
 		if (_Count > 268435455u)
 		{
-			bfw();
+			ThrowBadArrayNewLength();
 		}
 		uint c = _Count * 16u;
 		void* e;
@@ -587,7 +587,7 @@ internal partial class Module1
 		}
 		else if (c >= 4096u)
 		{
-			e = bju(c);
+			e = AllocateAligned(c);
 		}
 		else
 		{
@@ -618,7 +618,7 @@ internal partial class Module1
 		}
 		else if (_Count >= 4096u)
 		{
-			c = bju(_Count);
+			c = AllocateAligned(_Count);
 		}
 		else
 		{
@@ -971,7 +971,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
 		internal static unsafe bool cpu(std.dq* _Left, std.dq* _Right)
 	{
-		return dbc(bih((std.fh*)_Left), (uint)(*(int*)((nint)_Left + 16)), bih((std.fh*)_Right), (uint)(*(int*)((nint)_Right + 16))) < 0;
+		return dbc(GetStringData((std.fh*)_Left), (uint)(*(int*)((nint)_Left + 16)), GetStringData((std.fh*)_Right), (uint)(*(int*)((nint)_Right + 16))) < 0;
 	}
 	
     internal static unsafe nlohmann.json_abi_v3_11_3.ln* cpv(nlohmann.json_abi_v3_11_3.ln* _Arg)
@@ -986,7 +986,7 @@ internal partial class Module1
 	
     internal static unsafe std.jg* cpx(std.jg* b, std.dq* _Cont)
 	{
-		*(int*)b = (int)bih((std.fh*)_Cont);
+		*(int*)b = (int)GetStringData((std.fh*)_Cont);
 		return b;
 	}
 	
@@ -996,7 +996,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe std.jg* cpy(std.jg* b, std.dq* _Cont)
 	{
-		sbyte* c = bih((std.fh*)_Cont);
+		sbyte* c = GetStringData((std.fh*)_Cont);
 		*(int*)b = (int)(*(int*)((nint)_Cont + 16) + (nint)c);
 		return b;
 	}
@@ -1058,7 +1058,7 @@ internal partial class Module1
 	
     internal static unsafe void cqg(std.dq* @out, std.dq* arg, sbyte* b, std.dq* c, a.bp* e)
 	{
-		bnm(@out, bih((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
+		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
 		cxj(@out, b, c, e);
 	}
 	
@@ -1082,7 +1082,7 @@ internal partial class Module1
 	
     internal static unsafe void cqh(std.dq* @out, std.dq* arg, a.ja* b, std.dq* c)
 	{
-		bnm(@out, bih((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
+		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
 		cqy(@out, b, c);
 	}
 	
@@ -1141,7 +1141,7 @@ internal partial class Module1
 			while (*b2 != 0);
 		}
 		int e = (int)((nint)b2 - (nint)b);
-		bnm(@out, b, (uint)e);
+		AppendChars(@out, b, (uint)e);
 	}
 	
     internal static unsafe uint cqo(std.dq* str, std.dq* b, std.dq* c)
@@ -1151,7 +1151,7 @@ internal partial class Module1
 	
     internal static unsafe void cqp(std.dq* @out, std.dq* arg, std.dq* b, std.dq* c)
 	{
-		bnm(@out, bih((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
+		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
 		cxo(@out, b, c);
 	}
 	
@@ -1173,7 +1173,7 @@ internal partial class Module1
 	
     internal static unsafe void cqq(std.dq* @out, std.dq* arg, a.jf* b)
 	{
-		bnm(@out, bih((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
+		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
 		cxp(@out, b);
 	}
 	
@@ -1228,8 +1228,8 @@ internal partial class Module1
 			while (*(sbyte*)c != 0);
 		}
 		int e = (int)((nint)c - (nint)arg);
-		bnm(@out, (sbyte*)arg, (uint)e);
-		bnm(@out, bih((std.fh*)b), (uint)(*(int*)((nint)b + 16)));
+		AppendChars(@out, (sbyte*)arg, (uint)e);
+		AppendChars(@out, GetStringData((std.fh*)b), (uint)(*(int*)((nint)b + 16)));
 	}
 	
     /// <summary>
@@ -1258,7 +1258,7 @@ internal partial class Module1
 	
     internal static unsafe void cra(std.dq* @out, std.dq* arg, a.jf* b, std.dq* c, a.bp* e, std.dq* f, std.dq* i)
 	{
-		bnm(@out, bih((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
+		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
 		cxv(@out, b, c, e, f, i);
 	}
 	

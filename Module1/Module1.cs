@@ -414,7 +414,7 @@ internal partial class Module1
         uint _Block_size = (_Bytes) + (35);
         if ((_Block_size) <= (_Bytes))
         {
-            ho();
+            ThrowBadArrayNewLength();
         }
         // The pointer returned by @new is kept as a 32-bit uint, so this arithmetic only holds in
         // a 32-bit process.
@@ -669,7 +669,7 @@ internal partial class Module1
         // libcurl treats a return value other than size * nmemb as an error and aborts the
         // transfer.
         uint realsize = (size) * (nmemb);
-        kb(((std.u*)userp), (sbyte*)(contents), realsize);
+        AppendChars(((std.u*)userp), (sbyte*)(contents), realsize);
         return realsize;
     }
 
@@ -694,7 +694,7 @@ internal partial class Module1
     {
         CurlVerbose* verbose;
         verbose = ((CurlVerbose*)((byte*)p + 80));
-        jz(((std.bc*)verbose));
+        DestroyStringStreamParts(((std.bc*)verbose));
         DestroyIos(((std.ah*)verbose));
     }
 
@@ -702,7 +702,7 @@ internal partial class Module1
     {
         std.bc* verbose;
         verbose = ((std.bc*)((byte*)p + 80));
-        jz(verbose);
+        DestroyStringStreamParts(verbose);
         DestroyIos(((std.ah*)verbose));
     }
 
@@ -738,8 +738,8 @@ internal partial class Module1
         {
             return p;
         }
-        ij(p);
-        ik(p, _Right);
+        DeallocateString(p);
+        CopyString(p, _Right);
         return p;
     }
 
@@ -918,7 +918,7 @@ internal partial class Module1
         {
             if (p != (null))
             {
-                DynamoDbBatchWrite* result = lo(p);
+                DynamoDbBatchWrite* result = ConstructDynamoDbBatchWrite(p);
                 constructed = true;
                 return (int)(result);
             }
@@ -1159,11 +1159,11 @@ internal partial class Module1
         if ((_New_size) <= (_Old_size))
         {
             *((int*)((byte*)p + 16)) = (int)(_New_size);
-            *(((sbyte*)rm(((std.ak*)p))) + (_New_size)) = 0;
+            *(((sbyte*)GetStringData(((std.ak*)p))) + (_New_size)) = 0;
         }
         else
         {
-            kb(p, (_New_size) - (_Old_size), _Ch);
+            AppendChars(p, (_New_size) - (_Old_size), _Ch);
         }
     }
 
@@ -1398,7 +1398,7 @@ internal partial class Module1
     internal static unsafe void SetLockObject(object value)
     {
         lockHandle = (void*)(System.IntPtr.Zero);
-        nu(value);
+        AllocLockHandle(value);
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -1406,7 +1406,7 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsLockInitialized()
     {
-        return ((byte)((nv()) != null ? 1 : 0)) != 0;
+        return ((byte)((GetLockObject()) != null ? 1 : 0)) != 0;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -1431,7 +1431,7 @@ internal partial class Module1
         // zero.
         if ((--lockRefCount) == 0)
         {
-            nw();
+            FreeLockHandle();
         }
     }
 
@@ -1439,7 +1439,7 @@ internal partial class Module1
     [System.Security.SecurityCritical]
     internal static void EnterLock()
     {
-        Monitor.Enter(nv());
+        Monitor.Enter(GetLockObject());
         return;
     }
 
@@ -1447,7 +1447,7 @@ internal partial class Module1
     [System.Security.SecurityCritical]
     internal static void ExitLock()
     {
-        Monitor.Exit(nv());
+        Monitor.Exit(GetLockObject());
         return;
     }
 
@@ -1623,10 +1623,10 @@ internal partial class Module1
 
             // 128 bytes hold 32 entries of 4 bytes each, which matches the initial size of 32.
             p = Marshal.AllocHGlobal(128);
-            ge = (delegate*<void>*)EncodePointer(((void*)(p)));
-            gi = ge;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(((void*)(p)));
+            __onexitend_m = __onexitbegin_m;
 
-            gf = 32u;
+            __exit_list_size = 32u;
 
             result = AllowOneInitialization;
         }
@@ -1715,13 +1715,13 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsInitializationRequired()
     {
-        return (((byte)(((oo()) && (!(gp)) ? 1 : 0) != 0 || ((oq()) && (!(gw)) && (__scrt_current_native_startup_state) == (__scrt_native_startup_state.uninitialized) ? 1 : 0) != 0 ? 1 : 0)) != 0);
+        return (((byte)(((HasPerProcess()) && (!(initializedPerProcess)) ? 1 : 0) != 0 || ((HasNative()) && (!(initializedNative)) && (__scrt_current_native_startup_state) == (__scrt_native_startup_state.uninitialized) ? 1 : 0) != 0 ? 1 : 0)) != 0);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool GetStartupFlag()
     {
-        return gn;
+        return startupFlag;
     }
 
     internal static void ResetInitialized()
@@ -1763,7 +1763,7 @@ internal partial class Module1
     internal static unsafe void InitializeDefaultDomain(b.LanguageSupport* p)
     {
         SetHandleString(((StringHandle*)p), "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        ou();
+        InitializeDefaultDomainNative();
     }
 
     [System.Security.SecurityCritical]
@@ -1786,14 +1786,14 @@ internal partial class Module1
         _exit_callback();
         // Startup flags are cleared after the exit callbacks run. Native teardown happens only if
         // this module started the native runtime.
-        gp = false;
-        if (gt)
+        initializedPerProcess = false;
+        if (initializedNativeFromCctor)
         {
             _cexit();
             __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-            gt = false;
+            initializedNativeFromCctor = false;
         }
-        gw = false;
+        initializedNative = false;
         return 0;
     }
 
@@ -1807,12 +1807,12 @@ internal partial class Module1
         if (isInitialized != 0 && Interlocked.Exchange(ref isUninitialized, 1) == 0)
         {
             // Only the last domain to leave runs the final step after the exit callbacks.
-            bool isAppDomainEmpty = Interlocked.Decrement(ref gq) == 0;
+            bool isAppDomainEmpty = Interlocked.Decrement(ref domainCount) == 0;
 
             RunAppExitCallbacks();
             if (isAppDomainEmpty)
             {
-                pm();
+                UninitializeDefaultDomain();
             }
         }
     }
@@ -1824,12 +1824,12 @@ internal partial class Module1
     {
         try
         {
-            bool isAppDomainEmpty = Interlocked.Decrement(ref gq) == 0;
+            bool isAppDomainEmpty = Interlocked.Decrement(ref domainCount) == 0;
 
             RunAppExitCallbacks();
             if (isAppDomainEmpty)
             {
-                pm();
+                UninitializeDefaultDomain();
             }
         }
         catch (System.Exception nestedException)
@@ -1874,10 +1874,10 @@ internal partial class Module1
             }
             finally
             {
-                Interlocked.Increment(ref gq);
+                Interlocked.Increment(ref domainCount);
                 isInitializedInCurrentAppDomain = true;
             }
-            pi(p);
+            RunInitializationStages(p);
         }
         catch (System.Exception ex)
         {

@@ -11,16 +11,16 @@ internal partial class Module1
 {
     // C runtime startup and exit state.
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static unsafe delegate*<void>* ge;
+    internal static unsafe delegate*<void>* __onexitbegin_m;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static unsafe delegate*<void>* gi;
+    internal static unsafe delegate*<void>* __onexitend_m;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static uint gf;
-    internal static bool gn;
-    internal static bool gp;
-    internal static bool gt;
-    internal static bool gw;
-    internal static int gq;
+    internal static uint __exit_list_size;
+    internal static bool startupFlag;
+    internal static bool initializedPerProcess;
+    internal static bool initializedNativeFromCctor;
+    internal static bool initializedNative;
+    internal static int domainCount;
     internal static __scrt_native_startup_state __scrt_current_native_startup_state;
     internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
 
@@ -33,7 +33,7 @@ internal partial class Module1
     /// <summary>Runs the process's exit list, last registered first, then empties it.</summary>
     internal static unsafe void _exit_callback()
     {
-        RunExitList(ref ge, ref gi);
+        RunExitList(ref __onexitbegin_m, ref __onexitend_m);
     }
 
     static unsafe void RunExitList(ref delegate*<void>* begin_e, ref delegate*<void>* end_e)
@@ -57,17 +57,17 @@ internal partial class Module1
     }
 
     // The lock object lives behind a GC handle kept in lockHandle.
-    internal static unsafe void nu(object value)
+    internal static unsafe void AllocLockHandle(object value)
     {
         lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
     }
 
-    internal static unsafe object nv()
+    internal static unsafe object GetLockObject()
     {
         return lockHandle == null ? null : GCHandle.FromIntPtr(new IntPtr(lockHandle)).Target;
     }
 
-    internal static unsafe void nw()
+    internal static unsafe void FreeLockHandle()
     {
         if (lockHandle != null)
         {
@@ -76,25 +76,25 @@ internal partial class Module1
         }
     }
 
-    /// <summary>The process part of the start-up has not run yet.</summary>
-    internal static bool oo()
+    /// <summary>The module has a per-process part of the start-up to run: here, while the native part has not run yet.</summary>
+    internal static bool HasPerProcess()
     {
         return !isNativeInitialized;
     }
 
-    /// <summary>The native part of the start-up is this module's to run.</summary>
-    internal static bool oq()
+    /// <summary>The module has a native part of the start-up to run: here, when it is safe for managed code.</summary>
+    internal static bool HasNative()
     {
         return __scrt_is_safe_for_managed_code();
     }
 
     /// <summary>The default domain needs no native set-up here.</summary>
-    internal static void ou()
+    internal static void InitializeDefaultDomainNative()
     {
     }
 
     /// <summary>Runs the start-up stages in order; each sets its own failure message first.</summary>
-    internal static unsafe void pi(b.LanguageSupport* p)
+    internal static unsafe void RunInitializationStages(b.LanguageSupport* p)
     {
         InitializeDefaultDomain(p);
         InitializeUninitializer(p);
@@ -102,31 +102,21 @@ internal partial class Module1
     }
 
     /// <summary>The last domain has left: the process's exit work runs.</summary>
-    internal static unsafe void pm()
+    internal static unsafe void UninitializeDefaultDomain()
     {
         ProcessExitCallback(null);
     }
 
     /// <summary>std::bad_array_new_length, as a C++ exception reaches managed code.</summary>
-    internal static void ho()
+    internal static void ThrowBadArrayNewLength()
     {
         throw new SEHException("bad array new length");
     }
 
-    internal static void bfw()
-    {
-        ho();
-    }
-
     /// <summary>std::length_error for a map or set past its maximum size.</summary>
-    internal static void bkj()
+    internal static void ThrowMapSetTooLong()
     {
         throw new SEHException("map/set too long");
-    }
-
-    internal static unsafe void* bju(uint _Bytes)
-    {
-        return AllocateAligned(_Bytes);
     }
 
     /// <summary>Frees a block from AllocateChars, through the aligned path for 4096 bytes or more.</summary>
@@ -140,14 +130,14 @@ internal partial class Module1
     }
 
     /// <summary>A string's characters: the inline buffer while the capacity is 15 or less, else the pointer at 0.</summary>
-    internal static unsafe sbyte* rm(std.ak* p)
+    internal static unsafe sbyte* GetStringData(std.ak* p)
     {
         return *((int*)((byte*)p + 20)) <= 15 ? (sbyte*)p : (sbyte*)*(int*)p;
     }
 
-    internal static unsafe sbyte* bih(std.fh* p)
+    internal static unsafe sbyte* GetStringData(std.fh* p)
     {
-        return rm((std.ak*)p);
+        return GetStringData((std.ak*)p);
     }
 
     /// <summary>
@@ -177,7 +167,7 @@ internal partial class Module1
         if (newSize > capacity)
         {
             uint newCapacity = CalculateGrowth(capacity, newSize | 15, max);
-            sbyte* old = rm((std.ak*)p);
+            sbyte* old = GetStringData((std.ak*)p);
             sbyte* chars = AllocateChars((std.am*)p, newCapacity + 1);
             Buffer.MemoryCopy(old, chars, size, size);
             if (capacity > 15)
@@ -188,13 +178,13 @@ internal partial class Module1
             *(uint*)((byte*)p + 20) = newCapacity;
         }
         *(uint*)((byte*)p + 16) = newSize;
-        sbyte* data = rm((std.ak*)p);
+        sbyte* data = GetStringData((std.ak*)p);
         data[newSize] = 0;
         return data + size;
     }
 
     /// <summary>Appends _Count characters; they may lie inside the string itself.</summary>
-    internal static unsafe std.u* kb(std.u* p, sbyte* _Ptr, uint _Count)
+    internal static unsafe std.u* AppendChars(std.u* p, sbyte* _Ptr, uint _Count)
     {
         byte[] copy = new byte[_Count];
         Marshal.Copy(new IntPtr(_Ptr), copy, 0, (int)_Count);
@@ -203,7 +193,7 @@ internal partial class Module1
     }
 
     /// <summary>Appends _Count copies of _Ch.</summary>
-    internal static unsafe std.u* kb(std.u* p, uint _Count, sbyte _Ch)
+    internal static unsafe std.u* AppendChars(std.u* p, uint _Count, sbyte _Ch)
     {
         sbyte* where = GrowString(p, _Count);
         for (uint i = 0; i < _Count; i++)
@@ -213,13 +203,13 @@ internal partial class Module1
         return p;
     }
 
-    internal static unsafe std.dq* bnm(std.dq* p, sbyte* _Ptr, uint _Count)
+    internal static unsafe std.dq* AppendChars(std.dq* p, sbyte* _Ptr, uint _Count)
     {
-        return (std.dq*)kb((std.u*)p, _Ptr, _Count);
+        return (std.dq*)AppendChars((std.u*)p, _Ptr, _Count);
     }
 
     /// <summary>Frees a string's own buffer and leaves it empty.</summary>
-    internal static unsafe void ij(std.u* p)
+    internal static unsafe void DeallocateString(std.u* p)
     {
         uint capacity = *(uint*)((byte*)p + 20);
         if (capacity > 15)
@@ -230,19 +220,19 @@ internal partial class Module1
     }
 
     /// <summary>Makes p an empty string, then copies _Right's contents into it.</summary>
-    internal static unsafe std.u* ik(std.u* p, std.u* _Right)
+    internal static unsafe std.u* CopyString(std.u* p, std.u* _Right)
     {
         ResetString(p);
-        return kb(p, rm((std.ak*)_Right), *(uint*)((byte*)_Right + 16));
+        return AppendChars(p, GetStringData((std.ak*)_Right), *(uint*)((byte*)_Right + 16));
     }
 
-    internal static unsafe std.dq* bia(std.dq* p, std.dq* _Right)
+    internal static unsafe std.dq* CopyString(std.dq* p, std.dq* _Right)
     {
-        return (std.dq*)ik((std.u*)p, (std.u*)_Right);
+        return (std.dq*)CopyString((std.u*)p, (std.u*)_Right);
     }
 
     /// <summary>The string stream's own parts belong to the C++ library, which frees them.</summary>
-    internal static unsafe void jz(std.bc* p)
+    internal static unsafe void DestroyStringStreamParts(std.bc* p)
     {
     }
 
@@ -282,7 +272,7 @@ internal partial class Module1
     {
         if (_Count > 2147483647u)
         {
-            bfw();
+            ThrowBadArrayNewLength();
         }
         return (char*)AllocateBytes(_Count * 2u);
     }
@@ -427,19 +417,19 @@ internal partial class Module1
     /// <summary>Destroys a map node's pair: its key string, then its json value.</summary>
     internal static unsafe void cus(std.nc* p, uint _Flags)
     {
-        ij((std.u*)p);
+        DeallocateString((std.u*)p);
         bqi((ln.json_value*)((nint)p + 32), *(nlohmann.json_abi_v3_11_3.detail.value_t*)((nint)p + 24));
     }
 
     // nlohmann::json string building: each piece is appended in order.
     static unsafe void AppendText(std.dq* @out, sbyte* text)
     {
-        bnm(@out, text, cqm(text));
+        AppendChars(@out, text, cqm(text));
     }
 
     static unsafe void AppendString(std.dq* @out, std.dq* str)
     {
-        bnm(@out, bih((std.fh*)str), *(uint*)((nint)str + 16));
+        AppendChars(@out, GetStringData((std.fh*)str), *(uint*)((nint)str + 16));
     }
 
     internal static unsafe void cyd(std.dq* @out, a.bz* b, std.dq* c)

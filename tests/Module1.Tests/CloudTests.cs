@@ -191,7 +191,7 @@ public unsafe class CloudTests
         var second = Encoding.ASCII.GetBytes(new string('1', 30) + "}");
         fixed (byte* b = first) Assert.Equal((uint)first.Length, Module1.WriteCallback(b, 1, (uint)first.Length, block));
         fixed (byte* b = second) Assert.Equal((uint)second.Length, Module1.WriteCallback(b, 1, (uint)second.Length, block));
-        Assert.Equal("{\"a\":" + new string('1', 30) + "}", new string(Module1.rm((std.ak*)block), 0, *(int*)(block + 16), Encoding.ASCII));
-        Module1.ij((std.u*)block);
+        Assert.Equal("{\"a\":" + new string('1', 30) + "}", new string(Module1.GetStringData((std.ak*)block), 0, *(int*)(block + 16), Encoding.ASCII));
+        Module1.DeallocateString((std.u*)block);
     }
 }

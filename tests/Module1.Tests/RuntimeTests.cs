@@ -12,11 +12,11 @@ public unsafe class RuntimeTests
         var p = (std.u*)block;
         Module1.ResetString(p);
         var bytes = Encoding.ASCII.GetBytes(text);
-        fixed (byte* b = bytes) Module1.kb(p, (sbyte*)b, (uint)bytes.Length);
+        fixed (byte* b = bytes) Module1.AppendChars(p, (sbyte*)b, (uint)bytes.Length);
         return p;
     }
 
-    static string Text(std.u* p) => new string(Module1.rm((std.ak*)p), 0, *(int*)((byte*)p + 16), Encoding.ASCII);
+    static string Text(std.u* p) => new string(Module1.GetStringData((std.ak*)p), 0, *(int*)((byte*)p + 16), Encoding.ASCII);
 
     [Fact]
     public void Hashes()
@@ -52,12 +52,12 @@ public unsafe class RuntimeTests
         var p = NewString(block, "abc");
         Module1.ResizeString(p, 1, 0);
         Assert.Equal("a", Text(p));
-        Assert.Equal(0, Module1.rm((std.ak*)p)[1]);
+        Assert.Equal(0, Module1.GetStringData((std.ak*)p)[1]);
         Module1.ResizeString(p, 20, (sbyte)'z');
         Assert.Equal("a" + new string('z', 19), Text(p));
         Assert.True(*(int*)((byte*)p + 20) >= 20);
-        Assert.NotEqual((long)block, (long)Module1.rm((std.ak*)p));
-        Module1.ij(p);
+        Assert.NotEqual((long)block, (long)Module1.GetStringData((std.ak*)p));
+        Module1.DeallocateString(p);
     }
 
     [Fact]
