@@ -16,19 +16,19 @@ internal partial class Module1
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static unsafe delegate*<void>* __onexitbegin_app_domain;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress vtableProgress;
+    internal static CrtImplementationDetails.Progress vtableProgress;
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static int isUninitialized;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress nativeProgress;
+    internal static CrtImplementationDetails.Progress nativeProgress;
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static int isInitialized;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress perAppDomainProgress;
+    internal static CrtImplementationDetails.Progress perAppDomainProgress;
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static bool isNativeInitialized;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress perProcessProgress;
+    internal static CrtImplementationDetails.Progress perProcessProgress;
 
     [System.Runtime.InteropServices.DllImport("KERNEL32.dll", EntryPoint = "DecodePointer")]
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
@@ -124,87 +124,87 @@ internal partial class Module1
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?write@?$basic_ostream@DU?$char_traits@D@std@@@std@@QAEAAV12@PBD_J@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe std.ag* WriteToStream(std.ag* p0, sbyte* p1, long p2);
+    internal static extern unsafe std.basic_ostream* WriteToStream(std.basic_ostream* p0, sbyte* p1, long p2);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "??1?$basic_ostream@DU?$char_traits@D@std@@@std@@UAE@XZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyOStream(std.ag* p0);
+    internal static extern unsafe void DestroyOStream(std.basic_ostream* p0);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "??1?$basic_ios@DU?$char_traits@D@std@@@std@@UAE@XZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyIos(std.ah* p0);
+    internal static extern unsafe void DestroyIos(std.basic_ios* p0);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "??1?$basic_streambuf@DU?$char_traits@D@std@@@std@@UAE@XZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyStreamBuf(std.ai* p0);
+    internal static extern unsafe void DestroyStreamBuf(std.basic_streambuf* p0);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "??0?$basic_ostream@DU?$char_traits@D@std@@@std@@QAE@PAV?$basic_streambuf@DU?$char_traits@D@std@@@1@_N@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe std.ag* ConstructOStream(std.ag* p0, std.ai* p1, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool p2, int p3);
+    internal static extern unsafe std.basic_ostream* ConstructOStream(std.basic_ostream* p0, std.basic_streambuf* p1, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool p2, int p3);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "??0?$basic_ios@DU?$char_traits@D@std@@@std@@IAE@XZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe std.ah* ConstructIos(std.ah* p0);
+    internal static extern unsafe std.basic_ios* ConstructIos(std.basic_ios* p0);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?egptr@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IBEPADXZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe sbyte* GetEgptr(std.ai* p0);
+    internal static extern unsafe sbyte* GetEgptr(std.basic_streambuf* p0);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?setp@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IAEXPAD00@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void SetPutArea(std.ai* p0, sbyte* p1, sbyte* p2, sbyte* p3);
+    internal static extern unsafe void SetPutArea(std.basic_streambuf* p0, sbyte* p1, sbyte* p2, sbyte* p3);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?pbase@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IBEPADXZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe sbyte* GetPbase(std.ai* p0);
+    internal static extern unsafe sbyte* GetPbase(std.basic_streambuf* p0);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?setg@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IAEXPAD00@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void SetGetArea(std.ai* p0, sbyte* p1, sbyte* p2, sbyte* p3);
+    internal static extern unsafe void SetGetArea(std.basic_streambuf* p0, sbyte* p1, sbyte* p2, sbyte* p3);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?gbump@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IAEXH@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void BumpGet(std.ai* p0, int p1);
+    internal static extern unsafe void BumpGet(std.basic_streambuf* p0, int p1);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?pptr@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IBEPADXZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe sbyte* GetPptr(std.ai* p0);
+    internal static extern unsafe sbyte* GetPptr(std.basic_streambuf* p0);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?epptr@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IBEPADXZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe sbyte* GetEpptr(std.ai* p0);
+    internal static extern unsafe sbyte* GetEpptr(std.basic_streambuf* p0);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?gptr@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IBEPADXZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe sbyte* GetGptr(std.ai* p0);
+    internal static extern unsafe sbyte* GetGptr(std.basic_streambuf* p0);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?eback@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IBEPADXZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe sbyte* GetEback(std.ai* p0);
+    internal static extern unsafe sbyte* GetEback(std.basic_streambuf* p0);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "?setp@?$basic_streambuf@DU?$char_traits@D@std@@@std@@IAEXPAD0@Z", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void SetPutArea(std.ai* p0, sbyte* p1, sbyte* p2);
+    internal static extern unsafe void SetPutArea(std.basic_streambuf* p0, sbyte* p1, sbyte* p2);
 
     [System.Runtime.InteropServices.DllImport("MSVCP140.dll", EntryPoint = "??0?$basic_streambuf@DU?$char_traits@D@std@@@std@@IAE@XZ", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe std.ai* ConstructStreamBuf(std.ai* p0);
+    internal static extern unsafe std.basic_streambuf* ConstructStreamBuf(std.basic_streambuf* p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
@@ -361,7 +361,7 @@ internal partial class Module1
         return;
     }
 
-    internal static unsafe void FreeCharBuffer(msclr.interop.details.v* p)
+    internal static unsafe void FreeCharBuffer(msclr.interop.details.char_buffer* p)
     {
         DeleteArray((void*)(*(int*)p));
     }
@@ -370,11 +370,11 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void DestroyStringBuffer(std.ak._Bxty* p)
+    internal static unsafe void DestroyStringBuffer(std._String_val._Bxty* p)
     {
     }
 
-    internal static unsafe uint GetMaxSize(std.u* p)
+    internal static unsafe uint GetMaxSize(std.basic_string* p)
     {
         return 2147483647;
     }
@@ -669,7 +669,7 @@ internal partial class Module1
         // libcurl treats a return value other than size * nmemb as an error and aborts the
         // transfer.
         uint realsize = (size) * (nmemb);
-        AppendChars(((std.u*)userp), (sbyte*)(contents), realsize);
+        AppendChars(((std.basic_string*)userp), (sbyte*)(contents), realsize);
         return realsize;
     }
 
@@ -683,7 +683,7 @@ internal partial class Module1
             case curl_infotype.CURLINFO_HEADER_IN:
             case curl_infotype.CURLINFO_HEADER_OUT:
             {
-                WriteToStream(((std.ag*)userptr), data, size);
+                WriteToStream(((std.basic_ostream*)userptr), data, size);
                 break;
             }
         }
@@ -694,34 +694,34 @@ internal partial class Module1
     {
         CurlVerbose* verbose;
         verbose = ((CurlVerbose*)((byte*)p + 80));
-        DestroyStringStreamParts(((std.bc*)verbose));
-        DestroyIos(((std.ah*)verbose));
+        DestroyStringStreamParts(((std.basic_stringstream*)verbose));
+        DestroyIos(((std.basic_ios*)verbose));
     }
 
-    internal static unsafe void DestroyStringStream(std.bc* p)
+    internal static unsafe void DestroyStringStream(std.basic_stringstream* p)
     {
-        std.bc* verbose;
-        verbose = ((std.bc*)((byte*)p + 80));
+        std.basic_stringstream* verbose;
+        verbose = ((std.basic_stringstream*)((byte*)p + 80));
         DestroyStringStreamParts(verbose);
-        DestroyIos(((std.ah*)verbose));
+        DestroyIos(((std.basic_ios*)verbose));
     }
 
-    internal static unsafe int PutBackChar(std.bd* p,  int _Meta)
+    internal static unsafe int PutBackChar(std.basic_stringbuf* p,  int _Meta)
     {
         sbyte* cached;
-        cached = GetGptr(((std.ai*)p));
+        cached = GetGptr(((std.basic_streambuf*)p));
         // A character can be put back only if there is a read position after the start of the
         // buffer.
-        if (((cached) != (null)) ? ((cached) > (GetEback(((std.ai*)p)))) : false)
+        if (((cached) != (null)) ? ((cached) > (GetEback(((std.basic_streambuf*)p)))) : false)
         {
             // The putback is allowed for end of file (-1), for the same character that was just
             // read, or when the buffer is writable (flag bit 2 clear).
             if ((-1) == (_Meta) || ((sbyte)(_Meta)) == (*(cached - 1)) || ((*((int*)((byte*)p + 60))) & 2) == 0)
             {
-                BumpGet(((std.ai*)p), -1);
+                BumpGet(((std.basic_streambuf*)p), -1);
                 if ((-1) != (_Meta))
                 {
-                    *GetGptr(((std.ai*)p)) = (sbyte)(_Meta);
+                    *GetGptr(((std.basic_streambuf*)p)) = (sbyte)(_Meta);
                 }
                 // An end-of-file putback reports 0, a success returns the character, and a failure
                 // returns -1.
@@ -731,7 +731,7 @@ internal partial class Module1
         return -1;
     }
 
-    internal static unsafe std.u* AssignString(std.u* p, std.u* _Right)
+    internal static unsafe std.basic_string* AssignString(std.basic_string* p, std.basic_string* _Right)
     {
         // Self-assignment returns early so the source is not cleared before it is copied.
         if ((p) == (_Right))
@@ -746,7 +746,7 @@ internal partial class Module1
     /// <summary>
     /// Size 0 and capacity 15 mark the string as using its inline buffer, with a terminating 0.
     /// </summary>
-    internal static unsafe void ResetString(std.u* p)
+    internal static unsafe void ResetString(std.basic_string* p)
     {
         *((int*)((byte*)p + 16)) = 0;
         *((int*)((byte*)p + 20)) = 15;
@@ -1150,7 +1150,7 @@ internal partial class Module1
         return;
     }
 
-    internal static unsafe void ResizeString(std.u* p, uint _New_size, sbyte _Ch)
+    internal static unsafe void ResizeString(std.basic_string* p, uint _New_size, sbyte _Ch)
     {
         uint _Old_size;
         _Old_size = (uint)((*((int*)((byte*)p + 16))));
@@ -1159,7 +1159,7 @@ internal partial class Module1
         if ((_New_size) <= (_Old_size))
         {
             *((int*)((byte*)p + 16)) = (int)(_New_size);
-            *(((sbyte*)GetStringData(((std.ak*)p))) + (_New_size)) = 0;
+            *(((sbyte*)GetStringData(((std._String_val*)p))) + (_New_size)) = 0;
         }
         else
         {
@@ -1658,22 +1658,22 @@ internal partial class Module1
 
     internal static void ThrowNestedModuleLoadException(System.Exception innerException, System.Exception nestedException)
     {
-        throw new b.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     internal static void ThrowModuleLoadException(string errorMessage)
     {
-        throw new b.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void ThrowModuleLoadException(string errorMessage, System.Exception innerException)
     {
-        throw new b.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     internal static void RegisterModuleUninitializer(System.EventHandler handler)
     {
-        b.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [System.Security.SecuritySafeCritical]
@@ -1741,26 +1741,26 @@ internal partial class Module1
 
     internal static void ResetPerProcessProgress()
     {
-        perProcessProgress = b.Progress.None;
+        perProcessProgress = CrtImplementationDetails.Progress.None;
     }
 
     internal static void ResetPerAppDomainProgress()
     {
-        perAppDomainProgress = b.Progress.None;
+        perAppDomainProgress = CrtImplementationDetails.Progress.None;
     }
 
     internal static void ResetVtableProgress()
     {
-        vtableProgress = b.Progress.None;
+        vtableProgress = CrtImplementationDetails.Progress.None;
     }
 
     internal static void ResetNativeProgress()
     {
-        nativeProgress = b.Progress.None;
+        nativeProgress = CrtImplementationDetails.Progress.None;
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe void InitializeDefaultDomain(b.LanguageSupport* p)
+    internal static unsafe void InitializeDefaultDomain(CrtImplementationDetails.LanguageSupport* p)
     {
         SetHandleString(((StringHandle*)p), "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         InitializeDefaultDomainNative();
@@ -1768,7 +1768,7 @@ internal partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void InitializeUninitializer(b.LanguageSupport* p)
+    internal static unsafe void InitializeUninitializer(CrtImplementationDetails.LanguageSupport* p)
     {
         SetHandleString(((StringHandle*)p), "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new System.EventHandler(DomainUnload));
@@ -1820,7 +1820,7 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
-    internal static unsafe void Cleanup(b.LanguageSupport* p, System.Exception innerException)
+    internal static unsafe void Cleanup(CrtImplementationDetails.LanguageSupport* p, System.Exception innerException)
     {
         try
         {
@@ -1839,14 +1839,14 @@ internal partial class Module1
     }
 
     [System.Security.SecurityCritical]
-    internal static unsafe b.LanguageSupport* ConstructLanguageSupport(b.LanguageSupport* p)
+    internal static unsafe CrtImplementationDetails.LanguageSupport* ConstructLanguageSupport(CrtImplementationDetails.LanguageSupport* p)
     {
         AllocHandleString(((StringHandle*)p));
         return p;
     }
 
     [System.Security.SecurityCritical]
-    internal static unsafe void DestructLanguageSupport(b.LanguageSupport* p)
+    internal static unsafe void DestructLanguageSupport(CrtImplementationDetails.LanguageSupport* p)
     {
         FreeHandleString(((StringHandle*)p));
     }
@@ -1854,7 +1854,7 @@ internal partial class Module1
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
-    internal static unsafe void InitializeLanguageSupport(b.LanguageSupport* p)
+    internal static unsafe void InitializeLanguageSupport(CrtImplementationDetails.LanguageSupport* p)
     {
         bool isInitializedInCurrentAppDomain = false;
 
@@ -1925,7 +1925,7 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal static System.ModuleHandle GetThisModuleHandle()
     {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [System.Diagnostics.DebuggerStepThrough]

@@ -94,7 +94,7 @@ internal partial class Module1
     }
 
     /// <summary>Runs the start-up stages in order; each sets its own failure message first.</summary>
-    internal static unsafe void RunInitializationStages(b.LanguageSupport* p)
+    internal static unsafe void RunInitializationStages(CrtImplementationDetails.LanguageSupport* p)
     {
         InitializeDefaultDomain(p);
         InitializeUninitializer(p);
@@ -130,14 +130,14 @@ internal partial class Module1
     }
 
     /// <summary>A string's characters: the inline buffer while the capacity is 15 or less, else the pointer at 0.</summary>
-    internal static unsafe sbyte* GetStringData(std.ak* p)
+    internal static unsafe sbyte* GetStringData(std._String_val* p)
     {
         return *((int*)((byte*)p + 20)) <= 15 ? (sbyte*)p : (sbyte*)*(int*)p;
     }
 
     internal static unsafe sbyte* GetStringData(std.fh* p)
     {
-        return GetStringData((std.ak*)p);
+        return GetStringData((std._String_val*)p);
     }
 
     /// <summary>
@@ -154,7 +154,7 @@ internal partial class Module1
     }
 
     /// <summary>Makes room for _Count more characters, growing by half the capacity, and returns where they go.</summary>
-    static unsafe sbyte* GrowString(std.u* p, uint _Count)
+    static unsafe sbyte* GrowString(std.basic_string* p, uint _Count)
     {
         uint size = *(uint*)((byte*)p + 16);
         uint capacity = *(uint*)((byte*)p + 20);
@@ -167,7 +167,7 @@ internal partial class Module1
         if (newSize > capacity)
         {
             uint newCapacity = CalculateGrowth(capacity, newSize | 15, max);
-            sbyte* old = GetStringData((std.ak*)p);
+            sbyte* old = GetStringData((std._String_val*)p);
             sbyte* chars = AllocateChars((std.am*)p, newCapacity + 1);
             Buffer.MemoryCopy(old, chars, size, size);
             if (capacity > 15)
@@ -178,13 +178,13 @@ internal partial class Module1
             *(uint*)((byte*)p + 20) = newCapacity;
         }
         *(uint*)((byte*)p + 16) = newSize;
-        sbyte* data = GetStringData((std.ak*)p);
+        sbyte* data = GetStringData((std._String_val*)p);
         data[newSize] = 0;
         return data + size;
     }
 
     /// <summary>Appends _Count characters; they may lie inside the string itself.</summary>
-    internal static unsafe std.u* AppendChars(std.u* p, sbyte* _Ptr, uint _Count)
+    internal static unsafe std.basic_string* AppendChars(std.basic_string* p, sbyte* _Ptr, uint _Count)
     {
         byte[] copy = new byte[_Count];
         Marshal.Copy(new IntPtr(_Ptr), copy, 0, (int)_Count);
@@ -193,7 +193,7 @@ internal partial class Module1
     }
 
     /// <summary>Appends _Count copies of _Ch.</summary>
-    internal static unsafe std.u* AppendChars(std.u* p, uint _Count, sbyte _Ch)
+    internal static unsafe std.basic_string* AppendChars(std.basic_string* p, uint _Count, sbyte _Ch)
     {
         sbyte* where = GrowString(p, _Count);
         for (uint i = 0; i < _Count; i++)
@@ -205,11 +205,11 @@ internal partial class Module1
 
     internal static unsafe std.dq* AppendChars(std.dq* p, sbyte* _Ptr, uint _Count)
     {
-        return (std.dq*)AppendChars((std.u*)p, _Ptr, _Count);
+        return (std.dq*)AppendChars((std.basic_string*)p, _Ptr, _Count);
     }
 
     /// <summary>Frees a string's own buffer and leaves it empty.</summary>
-    internal static unsafe void DeallocateString(std.u* p)
+    internal static unsafe void DeallocateString(std.basic_string* p)
     {
         uint capacity = *(uint*)((byte*)p + 20);
         if (capacity > 15)
@@ -220,19 +220,19 @@ internal partial class Module1
     }
 
     /// <summary>Makes p an empty string, then copies _Right's contents into it.</summary>
-    internal static unsafe std.u* CopyString(std.u* p, std.u* _Right)
+    internal static unsafe std.basic_string* CopyString(std.basic_string* p, std.basic_string* _Right)
     {
         ResetString(p);
-        return AppendChars(p, GetStringData((std.ak*)_Right), *(uint*)((byte*)_Right + 16));
+        return AppendChars(p, GetStringData((std._String_val*)_Right), *(uint*)((byte*)_Right + 16));
     }
 
     internal static unsafe std.dq* CopyString(std.dq* p, std.dq* _Right)
     {
-        return (std.dq*)CopyString((std.u*)p, (std.u*)_Right);
+        return (std.dq*)CopyString((std.basic_string*)p, (std.basic_string*)_Right);
     }
 
     /// <summary>The string stream's own parts belong to the C++ library, which frees them.</summary>
-    internal static unsafe void DestroyStringStreamParts(std.bc* p)
+    internal static unsafe void DestroyStringStreamParts(std.basic_stringstream* p)
     {
     }
 
@@ -417,7 +417,7 @@ internal partial class Module1
     /// <summary>Destroys a map node's pair: its key string, then its json value.</summary>
     internal static unsafe void cus(std.nc* p, uint _Flags)
     {
-        DeallocateString((std.u*)p);
+        DeallocateString((std.basic_string*)p);
         bqi((ln.json_value*)((nint)p + 32), *(nlohmann.json_abi_v3_11_3.detail.value_t*)((nint)p + 24));
     }
 
@@ -483,7 +483,7 @@ internal partial class Module1
         {
             throw new SEHException("type must be string");
         }
-        AssignString((std.u*)val, (std.u*)*(int*)((nint)j + 8));
+        AssignString((std.basic_string*)val, (std.basic_string*)*(int*)((nint)j + 8));
     }
 
     /// <summary>Reads a json number or boolean into val.</summary>

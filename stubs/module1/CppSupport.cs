@@ -1,11 +1,11 @@
-// Stand-ins for the C++/CLI support library (`b`), the C runtime's structs and startup state, and
+// Stand-ins for the C++/CLI support library (`CrtImplementationDetails`), the C runtime's structs and startup state, and
 // libcurl's enums, which the decompiled Module1 names but which live outside its own code. Only
 // what the code uses is here.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-namespace b
+namespace CrtImplementationDetails
 {
     internal enum Progress { None }
 

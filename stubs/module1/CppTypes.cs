@@ -16,7 +16,7 @@ namespace a
 
 namespace msclr.interop.details
 {
-    internal struct v { }
+    internal struct char_buffer { }
 }
 
 namespace nlohmann.json_abi_v3_11_3
@@ -44,17 +44,17 @@ namespace std
     internal struct _Container_base0 { }
     internal struct _One_then_variadic_args_t { }
     internal struct _Zero_then_variadic_args_t { }
-    internal struct ag { }
-    internal struct ah { }
-    internal struct ai { }
+    internal struct basic_ostream { }
+    internal struct basic_ios { }
+    internal struct basic_streambuf { }
     internal struct aj { }
-    internal struct ak
+    internal struct _String_val
     {
         internal struct _Bxty { }
     }
     internal struct am { }
-    internal struct bc { }
-    internal struct bd { }
+    internal struct basic_stringstream { }
+    internal struct basic_stringbuf { }
     internal struct dq { }
     internal struct fh { }
     internal struct fk { }
@@ -104,5 +104,5 @@ namespace std
     internal struct sn { }
     internal struct sp { }
     internal struct sr { }
-    internal struct u { }
+    internal struct basic_string { }
 }

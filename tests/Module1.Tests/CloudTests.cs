@@ -186,12 +186,12 @@ public unsafe class CloudTests
     public void WriteCallback_AppendsChunksIntoOneString()
     {
         byte* block = stackalloc byte[24];
-        Module1.ResetString((std.u*)block);
+        Module1.ResetString((std.basic_string*)block);
         var first = Encoding.ASCII.GetBytes("{\"a\":");
         var second = Encoding.ASCII.GetBytes(new string('1', 30) + "}");
         fixed (byte* b = first) Assert.Equal((uint)first.Length, Module1.WriteCallback(b, 1, (uint)first.Length, block));
         fixed (byte* b = second) Assert.Equal((uint)second.Length, Module1.WriteCallback(b, 1, (uint)second.Length, block));
-        Assert.Equal("{\"a\":" + new string('1', 30) + "}", new string(Module1.GetStringData((std.ak*)block), 0, *(int*)(block + 16), Encoding.ASCII));
-        Module1.DeallocateString((std.u*)block);
+        Assert.Equal("{\"a\":" + new string('1', 30) + "}", new string(Module1.GetStringData((std._String_val*)block), 0, *(int*)(block + 16), Encoding.ASCII));
+        Module1.DeallocateString((std.basic_string*)block);
     }
 }

@@ -7,16 +7,16 @@ using Xunit;
 // under its strings, lists and start-up.
 public unsafe class RuntimeTests
 {
-    static std.u* NewString(byte* block, string text)
+    static std.basic_string* NewString(byte* block, string text)
     {
-        var p = (std.u*)block;
+        var p = (std.basic_string*)block;
         Module1.ResetString(p);
         var bytes = Encoding.ASCII.GetBytes(text);
         fixed (byte* b = bytes) Module1.AppendChars(p, (sbyte*)b, (uint)bytes.Length);
         return p;
     }
 
-    static string Text(std.u* p) => new string(Module1.GetStringData((std.ak*)p), 0, *(int*)((byte*)p + 16), Encoding.ASCII);
+    static string Text(std.basic_string* p) => new string(Module1.GetStringData((std._String_val*)p), 0, *(int*)((byte*)p + 16), Encoding.ASCII);
 
     [Fact]
     public void Hashes()
@@ -52,11 +52,11 @@ public unsafe class RuntimeTests
         var p = NewString(block, "abc");
         Module1.ResizeString(p, 1, 0);
         Assert.Equal("a", Text(p));
-        Assert.Equal(0, Module1.GetStringData((std.ak*)p)[1]);
+        Assert.Equal(0, Module1.GetStringData((std._String_val*)p)[1]);
         Module1.ResizeString(p, 20, (sbyte)'z');
         Assert.Equal("a" + new string('z', 19), Text(p));
         Assert.True(*(int*)((byte*)p + 20) >= 20);
-        Assert.NotEqual((long)block, (long)Module1.GetStringData((std.ak*)p));
+        Assert.NotEqual((long)block, (long)Module1.GetStringData((std._String_val*)p));
         Module1.DeallocateString(p);
     }
 
