@@ -28,7 +28,7 @@ internal partial class Module1
 		int i = (int)((nint)f - (nint)arg);
 		AppendChars(@out, (sbyte*)arg, (uint)i);
 		AppendChars(@out, GetStringData((std.fh*)b), (uint)(*(int*)((nint)b + 16)));
-		cyd(@out, c, e);
+		ConcatInto(@out, c, e);
 	}
 	
     /// <summary>
@@ -92,7 +92,7 @@ internal partial class Module1
 	
     internal static unsafe void cjh(std.nz* __unnamed000, std.ne* _Ptr, std.ne* b)
 	{
-		bsv(_Ptr, b);
+		CopyConstructVector(_Ptr, b);
 	}
 	
     internal static unsafe std.oc* cjj(std.oc* _Arg)
@@ -107,7 +107,7 @@ internal partial class Module1
 	
     internal static unsafe nlohmann.json_abi_v3_11_3.ln* cjn(std.oi* _Al, uint* _Count)
 	{
-		return cnj(_Al, (uint)(*(int*)_Count));
+		return Allocate(_Al, (uint)(*(int*)_Count));
 	}
 	
     internal static unsafe nlohmann.json_abi_v3_11_3.ln* cjp(nlohmann.json_abi_v3_11_3.ln** _It)
@@ -121,7 +121,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe nlohmann.json_abi_v3_11_3.ln* cjq(std.ne* b, nlohmann.json_abi_v3_11_3.ln* c)
 	{
-		crp(*(int*)((nint)b + 4), c);
+		ConstructInPlace(*(int*)((nint)b + 4), c);
 		int e = *(int*)((nint)b + 4);
 		int f = e;
 		*(int*)((nint)b + 4) = e + 16;
@@ -141,7 +141,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void cjt(std.oj* _Al, std.ni* _Ptr)
 	{
-		cus((std.nc*)((nint)_Ptr + 16), 0u);
+		DestroyNodeValue((std.nc*)((nint)_Ptr + 16), 0u);
 		delete((void*)_Ptr, 56u);
 	}
 	
@@ -235,7 +235,7 @@ internal partial class Module1
 	
     internal static unsafe byte* ckt(std.me* _Al, uint* _Count)
 	{
-		return cnk(_Al, (uint)(*(int*)_Count));
+		return Allocate(_Al, (uint)(*(int*)_Count));
 	}
 	
     internal static unsafe void cku(nlohmann.json_abi_v3_11_3.ln** _First, nlohmann.json_abi_v3_11_3.ln** _Last, std.rf* _Al)
@@ -291,9 +291,9 @@ internal partial class Module1
 		uint e = (uint)(*(int*)((nint)b + 4));
 		if ((int)e != *(int*)((nint)b + 8))
 		{
-			return csh(b, c);
+			return EmplaceBackWithUnusedCapacity(b, c);
 		}
-		return csi(b, e, c);
+		return EmplaceReallocate(b, e, c);
 	}
 	
     internal static unsafe std.ku* clg(std.ku* _It)
@@ -340,12 +340,12 @@ internal partial class Module1
 			// triggers a reallocation.
 			if (_Newsize > (uint)(*(int*)((nint)b + 8) - e >> 2))
 			{
-				csm(b, _Newsize, _Val);
+				ResizeReallocate(b, _Newsize, _Val);
 			}
 			else
 			{
 				uint* i = (uint*)((nint)f);
-				*(int*)((nint)b + 4) = csn(i, _Newsize - c, _Val, (std.rm*)((nint)b));
+				*(int*)((nint)b + 4) = UninitializedFill(i, _Newsize - c, _Val, (std.rm*)((nint)b));
 			}
 		}
 	}
@@ -376,7 +376,7 @@ internal partial class Module1
 		{
 			do
 			{
-				bqi((nlohmann.json_abi_v3_11_3.ln.json_value*)((nint)c + 8), *(nlohmann.json_abi_v3_11_3.detail.value_t*)c);
+				Destroy((nlohmann.json_abi_v3_11_3.ln.json_value*)((nint)c + 8), *(nlohmann.json_abi_v3_11_3.detail.value_t*)c);
 				c = (nlohmann.json_abi_v3_11_3.ln*)((nint)c + 16);
 			}
 			while ((nint)c != (nint)e);
@@ -442,7 +442,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
 		internal static unsafe bool cmb(nlohmann.json_abi_v3_11_3.detail.qm* b, std.dq* val)
 	{
-		csv(b, val);
+		HandleValue(b, val);
 		return true;
 	}
 	
@@ -496,7 +496,7 @@ internal partial class Module1
 	
     internal static unsafe std.jy* cnc(std.jy* b, nlohmann.json_abi_v3_11_3.ln* _Val)
 	{
-		byt((std.jq*)*(int*)b, _Val);
+		PushBack((std.jq*)*(int*)b, _Val);
 		return b;
 	}
 	
@@ -506,7 +506,7 @@ internal partial class Module1
 		// 15 unless the requested size is larger, in which case the requested size wins.
 		uint c = (uint)(*(int*)((nint)b + 8) - *(int*)b >> 4);
 		uint e;
-		uint i = btx(b);
+		uint i = MaxSize(b);
 		uint f = c >> 1;
 		// If adding half the capacity would pass the maximum size, the maximum is returned instead
 		// of letting the sum overflow.
@@ -528,13 +528,13 @@ internal partial class Module1
 	}
 	
     [SpecialName]
-		internal static unsafe std.ne* bsv(std.ne* b, std.ne* _Right)
+		internal static unsafe std.ne* CopyConstructVector(std.ne* b, std.ne* _Right)
 	{
 		*(int*)b = 0;
 		*(int*)((nint)b + 4) = 0;
 		*(int*)((nint)b + 8) = 0;
 		std.ne* c = (std.ne*)((nint)_Right + 4);
-		ctt(b, (uint)(*(int*)c - *(int*)_Right >> 4), (nlohmann.json_abi_v3_11_3.ln**)_Right, (nlohmann.json_abi_v3_11_3.ln**)c);
+		ConstructN(b, (uint)(*(int*)c - *(int*)_Right >> 4), (nlohmann.json_abi_v3_11_3.ln**)_Right, (nlohmann.json_abi_v3_11_3.ln**)c);
 		return b;
 	}
 	
@@ -542,14 +542,14 @@ internal partial class Module1
 	{
 		*(int*)b = 0;
 		*(int*)((nint)b + 4) = 0;
-		cpd((std.nf*)b);
+		InitializeHead((std.nf*)b);
 		return b;
 	}
 	
     [return: MarshalAs(UnmanagedType.U1)]
 		internal static unsafe bool cng(std.sk* b, std.dq* _Left, std.dq* _Right)
 	{
-		return cpu(_Left, _Right);
+		return LessThan(_Left, _Right);
 	}
 	
     internal static unsafe std.sk* cnh(std.nf* b)
@@ -559,17 +559,17 @@ internal partial class Module1
 	
     /// <summary>
     /// Raises an error once the element count at offset 4 reaches the fixed maximum returned by
-    /// cok, so the count never passes it.
+    /// MaxSize, so the count never passes it.
     /// </summary>
     internal static unsafe void cni(std.nf* b)
 	{
-		if ((int)cok(b) == *(int*)((nint)b + 4))
+		if ((int)MaxSize(b) == *(int*)((nint)b + 4))
 		{
 			ThrowMapSetTooLong();
 		}
 	}
 	
-    internal static unsafe nlohmann.json_abi_v3_11_3.ln* cnj(std.oi* b, uint _Count)
+    internal static unsafe nlohmann.json_abi_v3_11_3.ln* Allocate(std.oi* b, uint _Count)
 	{
 		// Elements here are 16 bytes, so 268435455 (uint.MaxValue / 16) is the largest count whose
 		// byte size still fits in 32 bits.
@@ -603,11 +603,11 @@ internal partial class Module1
 		*(int*)((nint)b + 4) = 0;
 		*(int*)((nint)b + 8) = 0;
 		std.lr* c = (std.lr*)((nint)_Right + 4);
-		ctx(b, (uint)(*(int*)c - *(int*)_Right), (byte**)_Right, (byte**)c);
+		ConstructN(b, (uint)(*(int*)c - *(int*)_Right), (byte**)_Right, (byte**)c);
 		return b;
 	}
 	
-    internal static unsafe byte* cnk(std.me* b, uint _Count)
+    internal static unsafe byte* Allocate(std.me* b, uint _Count)
 	{
 		void* c;
 		// Same size split as the 16-byte element allocator, but the count is already a byte count,
@@ -641,7 +641,7 @@ internal partial class Module1
 	
     internal static unsafe void cnp(std.sn* b)
 	{
-		cnt((std.sf*)b);
+		Destroy((std.sf*)b);
 	}
 	
     internal static unsafe uint cnr(std.sb* b)
@@ -658,7 +658,7 @@ internal partial class Module1
     /// An empty slot holds zero, and in that case nothing is freed; otherwise the node is freed
     /// with the same 56-byte size used when it was made.
     /// </summary>
-    internal static unsafe void cnt(std.sf* b)
+    internal static unsafe void Destroy(std.sf* b)
 	{
 		uint c = (uint)(*(int*)((nint)b + 4));
 		if (c != 0u)
@@ -701,12 +701,12 @@ internal partial class Module1
 	
     internal static unsafe void coa(std.qn* b, nlohmann.json_abi_v3_11_3.ln** _Val)
 	{
-		cub(b, (void**)_Val);
+		EmplaceOneAtBack(b, (void**)_Val);
 	}
 	
     internal static unsafe void ewj(std.qn* b, nlohmann.json_abi_v3_11_3.ln** _Val)
 	{
-		cuc(b, (void**)_Val);
+		EmplaceBack(b, (void**)_Val);
 	}
 	
     internal static unsafe std.sk* coh(std.sp* b)
@@ -719,7 +719,7 @@ internal partial class Module1
 		return (std.oj*)b;
 	}
 	
-    internal static unsafe uint cok(std.nf* b)
+    internal static unsafe uint MaxSize(std.nf* b)
 	{
 		return 76695844u;
 	}
@@ -728,7 +728,7 @@ internal partial class Module1
 	{
 		*(int*)b = 0;
 		*(int*)((nint)b + 4) = 0;
-		cpd(b);
+		InitializeHead(b);
 		return b;
 	}
 	
@@ -748,9 +748,9 @@ internal partial class Module1
 		case 0:
 			break;
 		case 1:
-			return cok((std.nf*)*(int*)((nint)b + 8));
+			return MaxSize((std.nf*)*(int*)((nint)b + 8));
 		case 2:
-			return btx((std.ne*)*(int*)((nint)b + 8));
+			return MaxSize((std.ne*)*(int*)((nint)b + 8));
 		case 3:
 			break;
 		case 4:
@@ -766,20 +766,20 @@ internal partial class Module1
 		case 9:
 			break;
 		}
-		return bol(b);
+		return Size(b);
 	}
 	
     internal static unsafe nlohmann.json_abi_v3_11_3.detail.so* coo(nlohmann.json_abi_v3_11_3.ln* b, nlohmann.json_abi_v3_11_3.detail.so* c)
 	{
-		cof(c, b);
-		coz(c);
+		ConstructIterator(c, b);
+		SetBegin(c);
 		return c;
 	}
 	
     internal static unsafe nlohmann.json_abi_v3_11_3.detail.so* cop(nlohmann.json_abi_v3_11_3.ln* b, nlohmann.json_abi_v3_11_3.detail.so* c)
 	{
-		cof(c, b);
-		cpa(c);
+		ConstructIterator(c, b);
+		SetEnd(c);
 		return c;
 	}
 	
@@ -833,7 +833,7 @@ internal partial class Module1
 	
     internal static unsafe std.ku* cov(std.ku* b, int _Off)
 	{
-		cfn((std.kh*)b, -_Off);
+		Advance((std.kh*)b, -_Off);
 		return b;
 	}
 	
@@ -869,9 +869,9 @@ internal partial class Module1
 		return (std.oj*)b;
 	}
 	
-    internal static unsafe void cpd(std.nf* b)
+    internal static unsafe void InitializeHead(std.nf* b)
 	{
-		*(int*)b = cuo((std.oj*)b);
+		*(int*)b = BuyHeadNode((std.oj*)b);
 	}
 	
     internal static unsafe uint cpe(std.oj* __unnamed000)
@@ -899,7 +899,7 @@ internal partial class Module1
 	
     internal static unsafe std.kh* cpj(std.kh* b, int _Off)
 	{
-		return cfn(b, -_Off);
+		return Advance(b, -_Off);
 	}
 	
     internal static unsafe std.lf* bqo(std.lf* b)
@@ -969,9 +969,9 @@ internal partial class Module1
     /// the comparison; true only when the left sorts strictly first.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-		internal static unsafe bool cpu(std.dq* _Left, std.dq* _Right)
+		internal static unsafe bool LessThan(std.dq* _Left, std.dq* _Right)
 	{
-		return dbc(GetStringData((std.fh*)_Left), (uint)(*(int*)((nint)_Left + 16)), GetStringData((std.fh*)_Right), (uint)(*(int*)((nint)_Right + 16))) < 0;
+		return CompareBytes(GetStringData((std.fh*)_Left), (uint)(*(int*)((nint)_Left + 16)), GetStringData((std.fh*)_Right), (uint)(*(int*)((nint)_Right + 16))) < 0;
 	}
 	
     internal static unsafe nlohmann.json_abi_v3_11_3.ln* cpv(nlohmann.json_abi_v3_11_3.ln* _Arg)
@@ -981,7 +981,7 @@ internal partial class Module1
 	
     internal static unsafe void cpw(nlohmann.json_abi_v3_11_3.detail.from_json_fn* b, nlohmann.json_abi_v3_11_3.ln* j, int* val)
 	{
-		cwx(j, val);
+		from_json(j, val);
 	}
 	
     internal static unsafe std.jg* cpx(std.jg* b, std.dq* _Cont)
@@ -1003,7 +1003,7 @@ internal partial class Module1
 	
     internal static unsafe void cpz(nlohmann.json_abi_v3_11_3.detail.from_json_fn* b, nlohmann.json_abi_v3_11_3.ln* j, std.dq* val)
 	{
-		cwv(j, val);
+		from_json(j, val);
 	}
 	
     internal static unsafe int* cqa(int* _Arg)
@@ -1023,7 +1023,7 @@ internal partial class Module1
 	
     internal static unsafe nlohmann.json_abi_v3_11_3.detail.kc* cqd(nlohmann.json_abi_v3_11_3.detail.kc* b, std.jg first, std.jg last)
 	{
-		cvi(b, first, last);
+		InitializeInputAdapter(b, first, last);
 		return b;
 	}
 	
@@ -1059,7 +1059,7 @@ internal partial class Module1
     internal static unsafe void cqg(std.dq* @out, std.dq* arg, sbyte* b, std.dq* c, a.bp* e)
 	{
 		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
-		cxj(@out, b, c, e);
+		ConcatInto(@out, b, c, e);
 	}
 	
     internal static unsafe uint cgt(std.dq* str, a.ja* b, std.dq* c)
@@ -1083,7 +1083,7 @@ internal partial class Module1
     internal static unsafe void cqh(std.dq* @out, std.dq* arg, a.ja* b, std.dq* c)
 	{
 		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
-		cqy(@out, b, c);
+		ConcatInto(@out, b, c);
 	}
 	
     /// <summary>
@@ -1091,7 +1091,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe byte* cqi(byte* _First, byte* _Last, byte* _Dest, std.me* _Al)
 	{
-		cxk(_First, _Last, _Dest);
+		CopyMemmove(_First, _Last, _Dest);
 		return (byte*)((nint)_Last - (nint)_First + (nint)_Dest);
 	}
 	
@@ -1113,7 +1113,7 @@ internal partial class Module1
     /// <summary>
     /// Counts bytes before the terminator; an empty text gives 0.
     /// </summary>
-    internal static unsafe uint cqm(sbyte* cstr)
+    internal static unsafe uint ConcatLength(sbyte* cstr)
 	{
 		sbyte* b = cstr;
 		if (*cstr != 0)
@@ -1152,7 +1152,7 @@ internal partial class Module1
     internal static unsafe void cqp(std.dq* @out, std.dq* arg, std.dq* b, std.dq* c)
 	{
 		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
-		cxo(@out, b, c);
+		ConcatInto(@out, b, c);
 	}
 	
     internal static unsafe uint chf(std.dq* str, a.jf* b)
@@ -1174,7 +1174,7 @@ internal partial class Module1
     internal static unsafe void cqq(std.dq* @out, std.dq* arg, a.jf* b)
 	{
 		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
-		cxp(@out, b);
+		ConcatInto(@out, b);
 	}
 	
     internal static unsafe std.rz* cqr(std.rz* b, std.ni** _Val1, bool* _Val2)
@@ -1208,7 +1208,7 @@ internal partial class Module1
 	
     internal static unsafe char* cqv(std.fk* _Al, uint* _Count)
 	{
-		return (char*)(cwb(_Al, (uint)(*(int*)_Count)));
+		return (char*)(Allocate(_Al, (uint)(*(int*)_Count)));
 	}
 	
     internal static unsafe char** cqw(char** _Arg)
@@ -1216,7 +1216,7 @@ internal partial class Module1
 		return _Arg;
 	}
 	
-    internal static unsafe void cqy(std.dq* @out, a.ja* arg, std.dq* b)
+    internal static unsafe void ConcatInto(std.dq* @out, a.ja* arg, std.dq* b)
 	{
 		a.ja* c = arg;
 		if (*(sbyte*)arg != 0)
@@ -1253,13 +1253,13 @@ internal partial class Module1
 		}
 		p = (int)((nint)j - (nint)b);
 		n = (uint)(*(int*)((nint)c + 16));
-		return cxn((sbyte*)e, f, i) + (uint)p + n + r;
+		return ConcatLength((sbyte*)e, f, i) + (uint)p + n + r;
 	}
 	
     internal static unsafe void cra(std.dq* @out, std.dq* arg, a.jf* b, std.dq* c, a.bp* e, std.dq* f, std.dq* i)
 	{
 		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
-		cxv(@out, b, c, e, f, i);
+		ConcatInto(@out, b, c, e, f, i);
 	}
 	
     internal static unsafe std.dq* crf(std.nc* _Val)

@@ -237,7 +237,7 @@ internal partial class Module1
     }
 
     /// <summary>Three-way comparison of two byte ranges, shorter first on a common prefix.</summary>
-    internal static unsafe int dbc(sbyte* _Left, uint _Left_size, sbyte* _Right, uint _Right_size)
+    internal static unsafe int CompareBytes(sbyte* _Left, uint _Left_size, sbyte* _Right, uint _Right_size)
     {
         uint common = _Left_size < _Right_size ? _Left_size : _Right_size;
         for (uint i = 0; i < common; i++)
@@ -253,22 +253,22 @@ internal partial class Module1
     /// <summary>Allocates _Bytes bytes the way the standard allocator does.</summary>
     static unsafe byte* AllocateBytes(uint _Bytes)
     {
-        return cnk(null, _Bytes);
+        return Allocate((std.me*)null, _Bytes);
     }
 
     /// <summary>Largest element count of a vector of 16-byte json values.</summary>
-    internal static unsafe uint btx(std.ne* b)
+    internal static unsafe uint MaxSize(std.ne* b)
     {
         return 268435455u;
     }
 
     /// <summary>Maximum size of a json value that is not a container: 0 for null, else 1.</summary>
-    internal static unsafe uint bol(ln* b)
+    internal static unsafe uint Size(ln* b)
     {
         return *(byte*)b == 0 ? 0u : 1u;
     }
 
-    internal static unsafe char* cwb(std.fk* _Al, uint _Count)
+    internal static unsafe char* Allocate(std.fk* _Al, uint _Count)
     {
         if (_Count > 2147483647u)
         {
@@ -277,14 +277,14 @@ internal partial class Module1
         return (char*)AllocateBytes(_Count * 2u);
     }
 
-    internal static unsafe void cxk(byte* _First, byte* _Last, byte* _Dest)
+    internal static unsafe void CopyMemmove(byte* _First, byte* _Last, byte* _Dest)
     {
         long count = (long)((nint)_Last - (nint)_First);
         Buffer.MemoryCopy(_First, _Dest, count, count);
     }
 
     /// <summary>vector&lt;char&gt;: stores the value in the spare capacity at the end.</summary>
-    internal static unsafe sbyte* csh(std.qj* b, sbyte* _Val)
+    internal static unsafe sbyte* EmplaceBackWithUnusedCapacity(std.qj* b, sbyte* _Val)
     {
         sbyte* where = (sbyte*)*(int*)((nint)b + 4);
         *where = *_Val;
@@ -293,7 +293,7 @@ internal partial class Module1
     }
 
     /// <summary>vector&lt;char&gt;: reallocates with half again the capacity and inserts the value at _Where.</summary>
-    internal static unsafe sbyte* csi(std.qj* b, uint _Where, sbyte* _Val)
+    internal static unsafe sbyte* EmplaceReallocate(std.qj* b, uint _Where, sbyte* _Val)
     {
         sbyte* first = (sbyte*)*(int*)b;
         uint size = (uint)(*(int*)((nint)b + 4) - *(int*)b);
@@ -319,7 +319,7 @@ internal partial class Module1
     }
 
     /// <summary>vector&lt;unsigned&gt;: reallocates for _Newsize, filling the new slots with *_Val.</summary>
-    internal static unsafe void csm(std.rh* b, uint _Newsize, uint* _Val)
+    internal static unsafe void ResizeReallocate(std.rh* b, uint _Newsize, uint* _Val)
     {
         uint* first = (uint*)*(int*)b;
         uint size = (uint)(*(int*)((nint)b + 4) - *(int*)b >> 2);
@@ -331,7 +331,7 @@ internal partial class Module1
         uint newCapacity = CalculateGrowth(capacity, _Newsize, 1073741823u);
         uint* buffer = (uint*)AllocateBytes(newCapacity * 4u);
         Buffer.MemoryCopy(first, buffer, size * 4L, size * 4L);
-        csn(buffer + size, _Newsize - size, _Val, (std.rm*)b);
+        UninitializedFill(buffer + size, _Newsize - size, _Val, (std.rm*)b);
         if (first != null)
         {
             DeallocateChars(first, capacity * 4);
@@ -342,7 +342,7 @@ internal partial class Module1
     }
 
     /// <summary>Fills _Count slots from _First with *_Val and returns the new end.</summary>
-    internal static unsafe int csn(uint* _First, uint _Count, uint* _Val, std.rm* _Al)
+    internal static unsafe int UninitializedFill(uint* _First, uint _Count, uint* _Val, std.rm* _Al)
     {
         for (uint i = 0; i < _Count; i++)
         {
@@ -352,21 +352,21 @@ internal partial class Module1
     }
 
     /// <summary>vector&lt;unsigned char&gt;: takes a copy of the bytes from *_First to *_Last.</summary>
-    internal static unsafe void ctx(std.lr* b, uint _Count, byte** _First, byte** _Last)
+    internal static unsafe void ConstructN(std.lr* b, uint _Count, byte** _First, byte** _Last)
     {
         if (_Count == 0)
         {
             return;
         }
         byte* buffer = AllocateBytes(_Count);
-        cxk((byte*)*(int*)_First, (byte*)*(int*)_Last, buffer);
+        CopyMemmove((byte*)*(int*)_First, (byte*)*(int*)_Last, buffer);
         *(int*)b = (int)buffer;
         *(int*)((nint)b + 4) = (int)(buffer + _Count);
         *(int*)((nint)b + 8) = (int)(buffer + _Count);
     }
 
     /// <summary>vector&lt;T*&gt;: appends one pointer, growing by half the capacity when full.</summary>
-    internal static unsafe void cub(std.qn* b, void** _Val)
+    internal static unsafe void EmplaceOneAtBack(std.qn* b, void** _Val)
     {
         int last = *(int*)((nint)b + 4);
         if (last == *(int*)((nint)b + 8))
@@ -387,13 +387,13 @@ internal partial class Module1
         *(int*)((nint)b + 4) = last + 4;
     }
 
-    internal static unsafe void cuc(std.qn* b, void** _Val)
+    internal static unsafe void EmplaceBack(std.qn* b, void** _Val)
     {
-        cub(b, _Val);
+        EmplaceOneAtBack(b, _Val);
     }
 
     /// <summary>vector&lt;bool&gt; iterator: moves _Off bits, across 32-bit words.</summary>
-    internal static unsafe std.kh* cfn(std.kh* b, int _Off)
+    internal static unsafe std.kh* Advance(std.kh* b, int _Off)
     {
         long bit = (long)*(int*)((nint)b + 4) + _Off;
         long words = bit >= 0 ? bit / 32 : (bit - 31) / 32;
@@ -403,7 +403,7 @@ internal partial class Module1
     }
 
     /// <summary>A map's head node: 56 bytes, linked to itself, black and marked as the end.</summary>
-    internal static unsafe int cuo(std.oj* _Al)
+    internal static unsafe int BuyHeadNode(std.oj* _Al)
     {
         int node = (int)@new(56u);
         *(int*)node = node;
@@ -415,16 +415,16 @@ internal partial class Module1
     }
 
     /// <summary>Destroys a map node's pair: its key string, then its json value.</summary>
-    internal static unsafe void cus(std.nc* p, uint _Flags)
+    internal static unsafe void DestroyNodeValue(std.nc* p, uint _Flags)
     {
         DeallocateString((std.basic_string*)p);
-        bqi((ln.json_value*)((nint)p + 32), *(nlohmann.json_abi_v3_11_3.detail.value_t*)((nint)p + 24));
+        Destroy((ln.json_value*)((nint)p + 32), *(nlohmann.json_abi_v3_11_3.detail.value_t*)((nint)p + 24));
     }
 
     // nlohmann::json string building: each piece is appended in order.
     static unsafe void AppendText(std.dq* @out, sbyte* text)
     {
-        AppendChars(@out, text, cqm(text));
+        AppendChars(@out, text, ConcatLength(text));
     }
 
     static unsafe void AppendString(std.dq* @out, std.dq* str)
@@ -432,36 +432,36 @@ internal partial class Module1
         AppendChars(@out, GetStringData((std.fh*)str), *(uint*)((nint)str + 16));
     }
 
-    internal static unsafe void cyd(std.dq* @out, a.bz* b, std.dq* c)
+    internal static unsafe void ConcatInto(std.dq* @out, a.bz* b, std.dq* c)
     {
         AppendText(@out, (sbyte*)b);
         AppendString(@out, c);
     }
 
-    internal static unsafe void cxj(std.dq* @out, sbyte* b, std.dq* c, a.bp* e)
+    internal static unsafe void ConcatInto(std.dq* @out, sbyte* b, std.dq* c, a.bp* e)
     {
         AppendText(@out, b);
         AppendString(@out, c);
         AppendText(@out, (sbyte*)e);
     }
 
-    internal static unsafe uint cxn(sbyte* e, std.dq* f, std.dq* i)
+    internal static unsafe uint ConcatLength(sbyte* e, std.dq* f, std.dq* i)
     {
-        return cqm(e) + *(uint*)((nint)f + 16) + *(uint*)((nint)i + 16);
+        return ConcatLength(e) + *(uint*)((nint)f + 16) + *(uint*)((nint)i + 16);
     }
 
-    internal static unsafe void cxo(std.dq* @out, std.dq* b, std.dq* c)
+    internal static unsafe void ConcatInto(std.dq* @out, std.dq* b, std.dq* c)
     {
         AppendString(@out, b);
         AppendString(@out, c);
     }
 
-    internal static unsafe void cxp(std.dq* @out, a.jf* b)
+    internal static unsafe void ConcatInto(std.dq* @out, a.jf* b)
     {
         AppendText(@out, (sbyte*)b);
     }
 
-    internal static unsafe void cxv(std.dq* @out, a.jf* b, std.dq* c, a.bp* e, std.dq* f, std.dq* i)
+    internal static unsafe void ConcatInto(std.dq* @out, a.jf* b, std.dq* c, a.bp* e, std.dq* f, std.dq* i)
     {
         AppendText(@out, (sbyte*)b);
         AppendString(@out, c);
@@ -477,7 +477,7 @@ internal partial class Module1
     }
 
     /// <summary>Reads a json string into val.</summary>
-    internal static unsafe void cwv(ln* j, std.dq* val)
+    internal static unsafe void from_json(ln* j, std.dq* val)
     {
         if (*(byte*)j != 3)
         {
@@ -487,7 +487,7 @@ internal partial class Module1
     }
 
     /// <summary>Reads a json number or boolean into val.</summary>
-    internal static unsafe void cwx(ln* j, int* val)
+    internal static unsafe void from_json(ln* j, int* val)
     {
         switch (*(byte*)j)
         {
@@ -507,7 +507,7 @@ internal partial class Module1
     }
 
     /// <summary>Moves a json value into place at _Ptr, leaving the source null.</summary>
-    internal static unsafe void crp(int _Ptr, ln* _Val)
+    internal static unsafe void ConstructInPlace(int _Ptr, ln* _Val)
     {
         *(long*)_Ptr = *(long*)_Val;
         *(long*)(_Ptr + 8) = *(long*)((nint)_Val + 8);
@@ -516,22 +516,22 @@ internal partial class Module1
     }
 
     /// <summary>An input adapter over [first, last).</summary>
-    internal static unsafe void cvi(nlohmann.json_abi_v3_11_3.detail.kc* b, std.jg first, std.jg last)
+    internal static unsafe void InitializeInputAdapter(nlohmann.json_abi_v3_11_3.detail.kc* b, std.jg first, std.jg last)
     {
         *(int*)b = *(int*)&first;
         *(int*)((nint)b + 4) = *(int*)&last;
     }
 
-    internal static unsafe void cof(nlohmann.json_abi_v3_11_3.detail.so* it, ln* j)
+    internal static unsafe void ConstructIterator(nlohmann.json_abi_v3_11_3.detail.so* it, ln* j)
     {
         *(int*)it = (int)j;
     }
 
     // Plain: the json parser's own steps.
-    internal static unsafe void bqi(ln.json_value* v, nlohmann.json_abi_v3_11_3.detail.value_t t) { }
-    internal static unsafe void byt(std.jq* b, ln* _Val) { }
-    internal static unsafe void coz(nlohmann.json_abi_v3_11_3.detail.so* it) { }
-    internal static unsafe void cpa(nlohmann.json_abi_v3_11_3.detail.so* it) { }
-    internal static unsafe void csv(nlohmann.json_abi_v3_11_3.detail.qm* b, std.dq* val) { }
-    internal static unsafe void ctt(std.ne* b, uint _Count, ln** _First, ln** _Last) { }
+    internal static unsafe void Destroy(ln.json_value* v, nlohmann.json_abi_v3_11_3.detail.value_t t) { }
+    internal static unsafe void PushBack(std.jq* b, ln* _Val) { }
+    internal static unsafe void SetBegin(nlohmann.json_abi_v3_11_3.detail.so* it) { }
+    internal static unsafe void SetEnd(nlohmann.json_abi_v3_11_3.detail.so* it) { }
+    internal static unsafe void HandleValue(nlohmann.json_abi_v3_11_3.detail.qm* b, std.dq* val) { }
+    internal static unsafe void ConstructN(std.ne* b, uint _Count, ln** _First, ln** _Last) { }
 }

@@ -67,10 +67,10 @@ public unsafe class RuntimeTests
         var left = (std.dq*)NewString(l, "a\0b");
         var right = (std.dq*)NewString(r, "a\0c");
         var shorter = (std.dq*)NewString(s, "a\0");
-        Assert.True(Module1.cpu(left, right));
-        Assert.False(Module1.cpu(right, left));
-        Assert.True(Module1.cpu(shorter, left));
-        Assert.False(Module1.cpu(left, left));
+        Assert.True(Module1.LessThan(left, right));
+        Assert.False(Module1.LessThan(right, left));
+        Assert.True(Module1.LessThan(shorter, left));
+        Assert.False(Module1.LessThan(left, left));
     }
 
     [Fact]
@@ -93,8 +93,8 @@ public unsafe class RuntimeTests
         Assert.Throws<SEHException>(() => Module1.ckf(536870912u));
         Assert.Equal(178956970u * 24u, Module1.cki(178956970u));
         Assert.Throws<SEHException>(() => Module1.cki(178956971u));
-        Assert.Throws<SEHException>(() => { Module1.cnj(null, 268435456u); });
-        Assert.True(Module1.cnj(null, 0) == null);
+        Assert.Throws<SEHException>(() => { Module1.Allocate((std.oi*)null, 268435456u); });
+        Assert.True(Module1.Allocate((std.oi*)null, 0) == null);
     }
 
     [Fact]
