@@ -105,9 +105,6 @@ namespace CargaLogo.IIOO
 			{
 				ArrayList impresoras=new ArrayList();
 				PrinterSettings.StringCollection lasImpresoras;
-				PrinterSettings esteTipoImpresora=new PrinterSettings();
-				// The PrinterSettings instance above is never read; the installed names come from
-				// the static property.
 				lasImpresoras=PrinterSettings.InstalledPrinters;
 				foreach ( string esteIterador in lasImpresoras ) impresoras.Add(esteIterador);
 				return (string[])impresoras.ToArray(typeof(string));
@@ -393,7 +390,6 @@ namespace CargaLogo.IIOO
 			{
 				// Latin-1 maps every character 0-255 to the same byte, so margins over 127 arrive intact.
 				Encoding Texto = Encoding.GetEncoding(28591);
-				ArrayList lista=new ArrayList();
 				// Centres a logo of width rx on a 510-unit line; for rx = 200, (510-200)/2 = 155.
 				centroX=(int)Math.Round((510-rx)/2.0);
 				// Quiero imprimir el logo de la empresa

@@ -11,7 +11,6 @@ namespace CargaLogo.IIOO
 {
     public class ImpresorDeStrings
     {
-        PrinterSettings printer;
         private string _texto;
         private System.Collections.ArrayList _arrayTexto;
         private string _impresora;
@@ -151,7 +150,6 @@ namespace CargaLogo.IIOO
             get
             {
                 System.Collections.ArrayList m_resultado = new System.Collections.ArrayList();
-                PrinterSettings settings = new PrinterSettings();
                 foreach (string m_impresora in PrinterSettings.InstalledPrinters)
                 {
                     m_resultado.Add(m_impresora);
@@ -165,9 +163,8 @@ namespace CargaLogo.IIOO
         private bool SendBytesToPrinter(IntPtr pBytes, Int32 dwCount)
         {
             bool m_retorno;
-            Int32 m_error, dwWritten = 0;
+            Int32 dwWritten = 0;
             m_retorno = WritePrinter(hPrinter, pBytes, dwCount, ref dwWritten);
-            if (!m_retorno) m_error = Marshal.GetLastWin32Error();
             return m_retorno;
         }
         
@@ -209,12 +206,10 @@ namespace CargaLogo.IIOO
         public bool enviaArreglo(System.Collections.ArrayList szArray, bool unicaImpresion)
         {
             bool m_resultado = false;
-            string nombre;
             try
             {
                 // Latin-1, as enviaCadena sends a string: accented text is not turned into '?'.
                 System.Text.Encoding buffer = System.Text.Encoding.GetEncoding(28591);
-                Impresor2 m_impresor = new Impresor2();
                 byte[] m_buffer;
                 // Like enviaCadena: one whole job when unicaImpresion, ended even when a write
                 // fails, else into the job already open; a failed step stops the rest.
@@ -230,9 +225,8 @@ namespace CargaLogo.IIOO
                 }
                 m_resultado = m_iniciado ? m_enviado & this.terminaImpresion() : m_enviado;
             }
-            catch (Exception exc)
+            catch (Exception)
             {
-                nombre = exc.Message;
             }
         return m_resultado;
         }

@@ -92,27 +92,24 @@ namespace CargaLogo
             int gp;
             FileStream sr = null;
             BinaryReader br = null;
-            System.IO.MemoryStream bw;
             try
             {
                 lcRet = null;
-
-                bw = new MemoryStream();
 
                 /******************* Lee los valores del logo ************/
                 sr = new FileStream(nombreArchivo, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 br = new System.IO.BinaryReader(sr);
 
-                readarr = new byte[sr.Length - 1 + 1];
+                readarr = new byte[sr.Length];
 
                 br.Read(readarr, 0, (int)(sr.Length));
                 /* Armo Variables de tamaño ancho x alto */
                 /* Convierte ancho en formato imprimible */
-                fl = (long)(Math.Round(Math.Floor((int)ancho / 8.0)));
+                fl = (long)(Math.Round(Math.Floor(ancho / 8.0)));
                 ancho = checked((int)((fl) * 8));
 
                 /* Convierte alto en formato imprimible */
-                gp = checked((int)(Math.Round(Math.Floor((double)alto / 8.0))));
+                gp = checked((int)(Math.Round(Math.Floor(alto / 8.0))));
 
                 osPrn.PropietarioImpresion = " CargaLogo ";
                 osPrn.Impresora = puerto;
@@ -135,7 +132,6 @@ namespace CargaLogo
                         lcRet = osPrn.UltimoError;
                         sr.Close();
                         br.Close();
-                        bw.Close();
                         return lcRet;
                     }
 
@@ -162,7 +158,6 @@ namespace CargaLogo
 
                 sr.Close();
                 br.Close();
-                bw.Close();
             }
             catch (Exception oExc)
             {
