@@ -492,7 +492,7 @@ internal partial class Module1
             expr.ExpressionAttributeNames = new System.Collections.Generic.Dictionary<string, string>();
             expr.ExpressionAttributeNames.Add("#ID", "pk");
             cfg.ConditionalExpression = expr;
-            Amazon.DynamoDBv2.DocumentModel.Document returnItem = GetTable(((TableHandle*)((byte*)p + 60))).PutItem(pszDoc, cfg);
+            GetTable((TableHandle*)((byte*)p + 60)).PutItem(pszDoc, cfg);
             return "Ok";
         }
         catch (Amazon.DynamoDBv2.Model.ConditionalCheckFailedException)
@@ -512,7 +512,7 @@ internal partial class Module1
             EnsureDynamoDb(p);
             Amazon.DynamoDBv2.DocumentModel.Document pszDoc = Amazon.DynamoDBv2.DocumentModel.Document.FromJson(jSon);
             Amazon.DynamoDBv2.DocumentModel.UpdateItemOperationConfig cfg = new Amazon.DynamoDBv2.DocumentModel.UpdateItemOperationConfig();
-            Amazon.DynamoDBv2.DocumentModel.Document returnItem = GetTable(((TableHandle*)((byte*)p + 60))).UpdateItem(pszDoc, cfg);
+            GetTable((TableHandle*)((byte*)p + 60)).UpdateItem(pszDoc, cfg);
             return "Ok";
         }
         catch (Amazon.DynamoDBv2.Model.ResourceNotFoundException ok)
@@ -532,7 +532,7 @@ internal partial class Module1
             EnsureDynamoDb(p);
             Amazon.DynamoDBv2.DocumentModel.Document pszDoc = Amazon.DynamoDBv2.DocumentModel.Document.FromJson(jSon);
             Amazon.DynamoDBv2.DocumentModel.UpdateItemOperationConfig cfg = new Amazon.DynamoDBv2.DocumentModel.UpdateItemOperationConfig();
-            Amazon.DynamoDBv2.DocumentModel.Document returnItem = GetTable(((TableHandle*)((byte*)p + 64))).UpdateItem(pszDoc, cfg);
+            GetTable((TableHandle*)((byte*)p + 64)).UpdateItem(pszDoc, cfg);
             return "Ok";
         }
         catch (Amazon.DynamoDBv2.Model.ResourceNotFoundException ok)
@@ -582,7 +582,6 @@ internal partial class Module1
         try
         {
             EnsureDynamoDb(p);
-            Amazon.DynamoDBv2.DocumentModel.GetItemOperationConfig config = new Amazon.DynamoDBv2.DocumentModel.GetItemOperationConfig();
             Amazon.DynamoDBv2.DocumentModel.QueryFilter filter = new Amazon.DynamoDBv2.DocumentModel.QueryFilter();
             filter.AddCondition("pk", Amazon.DynamoDBv2.DocumentModel.QueryOperator.Equal, pk);
             Amazon.DynamoDBv2.DocumentModel.QueryOperator op = (Amazon.DynamoDBv2.DocumentModel.QueryOperator)(operation);
@@ -590,7 +589,7 @@ internal partial class Module1
             // as a range query that needs both sk1 and sk2.
             if (operation != 6)
             {
-                filter.AddCondition("sk", (Amazon.DynamoDBv2.DocumentModel.QueryOperator)(operation), sk1);
+                filter.AddCondition("sk", op, sk1);
             }
             else
             {
@@ -783,14 +782,11 @@ internal partial class Module1
     internal static unsafe string GetPcId(PCIdentifier* p)
     {
         string t = GetCpuId(p);
-        string str1, str2;
         string s1 = GetMotherboardId(p);
         string s3 = GetOsId(p);
-        str1 = "|";
         // The three identifiers are joined with "|" so that adjacent values cannot run together
         // before hashing.
-        str2 = t + str1 + s1 + str1 + s3;
-        return HashSha1(p, str2);
+        return HashSha1(p, t + "|" + s1 + "|" + s3);
     }
 
     internal static unsafe string GetCpuId(PCIdentifier* p)
@@ -1189,10 +1185,7 @@ internal partial class Module1
             System.Console.WriteLine("Error: No se encontró el servidor con el nombre especificado.");
             return "";
         }
-        string url5 = server.Url + path;
-        string str1 = "rmsas";
-        string str2 = server.Rmsas;
-        sasArgs = new object[]{url5, str1, str2};
+        sasArgs = new object[]{server.Url + path, "rmsas", server.Rmsas};
         // The token method is found by name through reflection on the type at offset 36 and
         // invoked on the object at offset 40.
         string sasToken5 = GetServerType(((ServerTypeHandle*)((byte*)p + 36))).GetMethod("GenerateSasToken").Invoke(GetServerObject(((ServerObjectHandle*)((byte*)p + 40))), sasArgs).ToString();
@@ -1268,14 +1261,13 @@ internal partial class Module1
 
     internal static unsafe string GetServerList(MrUser* p)
     {
-        MrUser* usr;
-        usr = ((MrUser*)((byte*)p + 52));
+        ServerInfoHandle* serverInfo = (ServerInfoHandle*)((byte*)p + 52);
         // Null servers are skipped and missing fields get placeholder values. With no server info
         // the result is "[]".
-        if ((GetServerInfoValue(((ServerInfoHandle*)usr))) != (null) &&  (GetServerInfo(((ServerInfoHandle*)usr))).Servers != (null))
+        if (GetServerInfoValue(serverInfo) != null && GetServerInfo(serverInfo).Servers != null)
         {
             System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>> servers = new System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>>();
-            foreach (ServerData3 s in GetServerInfo(((ServerInfoHandle*)usr)).Servers)
+            foreach (ServerData3 s in GetServerInfo(serverInfo).Servers)
             {
                 if ((s) != (null))
                 {
@@ -1322,15 +1314,11 @@ internal partial class Module1
             SetString(((StringHandle*)((byte*)p + 24)), "No esta autentificado");
             return false;
         }
-        MrUser* _server_url = ((MrUser*)((byte*)p + 52));
+        ServerInfoHandle* serverInfo = (ServerInfoHandle*)((byte*)p + 52);
         // A server starts only when this machine has server info with a non-empty URL.
-        if (((GetServerInfo(((ServerInfoHandle*)_server_url))).ServerInfo != null) &&  ((GetServerInfo(((ServerInfoHandle*)_server_url))).ServerInfo.Url) != (""))
+        if (GetServerInfo(serverInfo).ServerInfo != null && GetServerInfo(serverInfo).ServerInfo.Url != "")
         {
-            string url5 = (GetServerInfo(((ServerInfoHandle*)_server_url))).ServerInfo.Url;
-            string str1 = "rmsal";
-            string str2 = (GetServerInfo(((ServerInfoHandle*)_server_url))).ServerInfo.Rmsal;
-            string redir1 = RedirectTo;
-            args = new object[]{url5, str1, str2, redir1};
+            args = new object[]{GetServerInfo(serverInfo).ServerInfo.Url, "rmsal", GetServerInfo(serverInfo).ServerInfo.Rmsal, RedirectTo};
             return ((bool)(GetServerType(((ServerTypeHandle*)((byte*)p + 36))).GetMethod("LevantaServidor3").Invoke(GetServerObject(((ServerObjectHandle*)((byte*)p + 40))), args)));
         }
         else
@@ -1406,7 +1394,7 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsLockInitialized()
     {
-        return ((byte)((GetLockObject()) != null ? 1 : 0)) != 0;
+        return GetLockObject() != null;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -1715,7 +1703,7 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsInitializationRequired()
     {
-        return (((byte)(((HasPerProcess()) && (!(initializedPerProcess)) ? 1 : 0) != 0 || ((HasNative()) && (!(initializedNative)) && (__scrt_current_native_startup_state) == (__scrt_native_startup_state.uninitialized) ? 1 : 0) != 0 ? 1 : 0)) != 0);
+        return (HasPerProcess() && !initializedPerProcess) || (HasNative() && !initializedNative && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
