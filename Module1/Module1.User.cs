@@ -10,19 +10,19 @@ internal partial class Module1
     /// </summary>
     internal static unsafe MrUser* ConstructMrUser(MrUser* p, Amazon.RegionEndpoint region, string identityPoolId, string company, string deviceId, Amazon.Extensions.CognitoAuthentication.CognitoUser user)
     {
-        SetRegion(AllocRegion(((RegionHandle*)p)), region);
-        SetString(AllocHandleString(((StringHandle*)((byte*)p + 12))), identityPoolId);
-        SetString(AllocHandleString(((StringHandle*)((byte*)p + 16))), company);
-        SetString(AllocHandleString(((StringHandle*)((byte*)p + 20))), deviceId);
-        AllocHandleString(((StringHandle*)((byte*)p + 24)));
-        SetCognitoUser(AllocCognitoUser(((CognitoUserHandle*)((byte*)p + 28))), user);
+        SetRegion(AllocRegion((RegionHandle*)p), region);
+        SetString(AllocHandleString((StringHandle*)((byte*)p + 12)), identityPoolId);
+        SetString(AllocHandleString((StringHandle*)((byte*)p + 16)), company);
+        SetString(AllocHandleString((StringHandle*)((byte*)p + 20)), deviceId);
+        AllocHandleString((StringHandle*)((byte*)p + 24));
+        SetCognitoUser(AllocCognitoUser((CognitoUserHandle*)((byte*)p + 28)), user);
         *((byte*)p + 32) = (byte)(user != null ? 1 : 0);
-        AllocServerType(((ServerTypeHandle*)((byte*)p + 36)));
-        AllocServerObject(((ServerObjectHandle*)((byte*)p + 40)));
-        AllocServerInfo(((ServerInfoHandle*)((byte*)p + 52)));
-        AllocDynamoClient(((DynamoClientHandle*)((byte*)p + 56)));
-        AllocTable(((TableHandle*)((byte*)p + 60)));
-        AllocTable(((TableHandle*)((byte*)p + 64)));
+        AllocServerType((ServerTypeHandle*)((byte*)p + 36));
+        AllocServerObject((ServerObjectHandle*)((byte*)p + 40));
+        AllocServerInfo((ServerInfoHandle*)((byte*)p + 52));
+        AllocDynamoClient((DynamoClientHandle*)((byte*)p + 56));
+        AllocTable((TableHandle*)((byte*)p + 60));
+        AllocTable((TableHandle*)((byte*)p + 64));
         return p;
     }
 

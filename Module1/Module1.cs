@@ -303,12 +303,12 @@ internal partial class Module1
     {
         // Offset 28 holds the signed-in user, offset 12 the identity pool id and offset 0 the
         // region. The credentials are rebuilt on every call.
-        return GetCognitoUser(((CognitoUserHandle*)((byte*)p + 28))).GetCognitoAWSCredentials(GetString(((StringHandle*)((byte*)p + 12))), GetRegion(((RegionHandle*)p)));
+        return GetCognitoUser((CognitoUserHandle*)((byte*)p + 28)).GetCognitoAWSCredentials(GetString((StringHandle*)((byte*)p + 12)), GetRegion((RegionHandle*)p));
     }
 
     internal static unsafe string GetDeviceId(MrUser* p)
     {
-        return GetString(((StringHandle*)((byte*)p + 20)));
+        return GetString((StringHandle*)((byte*)p + 20));
     }
 
     [System.Security.SecuritySafeCritical]
@@ -437,7 +437,7 @@ internal partial class Module1
         // Unknown keys return defData. "IsLoginOk" answers from the flag at offset 32.
         if ((data) == ("Empresa"))
         {
-            return GetString(((StringHandle*)((byte*)p + 16)));
+            return GetString((StringHandle*)((byte*)p + 16));
         }
         if ((data) == ("Version"))
         {
@@ -461,7 +461,7 @@ internal partial class Module1
         }
         if ((data) == ("LastError"))
         {
-            return GetString(((StringHandle*)((byte*)p + 24)));
+            return GetString((StringHandle*)((byte*)p + 24));
         }
         return defData;
     }
@@ -470,11 +470,11 @@ internal partial class Module1
     {
         // The client and both tables are created together, only on first use. Later calls reuse
         // them even if the credentials change.
-        if ((GetDynamoClient(((DynamoClientHandle*)((byte*)p + 56)))) == (null))
+        if ((GetDynamoClient((DynamoClientHandle*)((byte*)p + 56))) == (null))
         {
-            SetDynamoClient(((DynamoClientHandle*)((byte*)p + 56)), new Amazon.DynamoDBv2.AmazonDynamoDBClient(GetCognitoCredentials(p), GetRegion(((RegionHandle*)p))));
-            SetTable(((TableHandle*)((byte*)p + 60)), (Amazon.DynamoDBv2.DocumentModel.Table)Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(GetDynamoClient(((DynamoClientHandle*)((byte*)p + 56))), "mrapp"));
-            SetTable(((TableHandle*)((byte*)p + 64)), (Amazon.DynamoDBv2.DocumentModel.Table)Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(GetDynamoClient(((DynamoClientHandle*)((byte*)p + 56))), "mrcat"));
+            SetDynamoClient((DynamoClientHandle*)((byte*)p + 56), new Amazon.DynamoDBv2.AmazonDynamoDBClient(GetCognitoCredentials(p), GetRegion((RegionHandle*)p)));
+            SetTable((TableHandle*)((byte*)p + 60), (Amazon.DynamoDBv2.DocumentModel.Table)Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(GetDynamoClient((DynamoClientHandle*)((byte*)p + 56)), "mrapp"));
+            SetTable((TableHandle*)((byte*)p + 64), (Amazon.DynamoDBv2.DocumentModel.Table)Amazon.DynamoDBv2.DocumentModel.Table.LoadTable(GetDynamoClient((DynamoClientHandle*)((byte*)p + 56)), "mrcat"));
         }
     }
 
@@ -551,7 +551,7 @@ internal partial class Module1
         {
             EnsureDynamoDb(p);
             Amazon.DynamoDBv2.DocumentModel.DeleteItemOperationConfig cfg = new Amazon.DynamoDBv2.DocumentModel.DeleteItemOperationConfig();
-            GetTable(((TableHandle*)((byte*)p + 60))).DeleteItem(pk, sk, cfg);
+            GetTable((TableHandle*)((byte*)p + 60)).DeleteItem(pk, sk, cfg);
         }
         catch (System.Exception ex)
         {
@@ -566,7 +566,7 @@ internal partial class Module1
         {
             EnsureDynamoDb(p);
             Amazon.DynamoDBv2.DocumentModel.GetItemOperationConfig config = new Amazon.DynamoDBv2.DocumentModel.GetItemOperationConfig();
-            Amazon.DynamoDBv2.DocumentModel.Document item = GetTable(((TableHandle*)((byte*)p + 60))).GetItem(pk, sk, config);
+            Amazon.DynamoDBv2.DocumentModel.Document item = GetTable((TableHandle*)((byte*)p + 60)).GetItem(pk, sk, config);
             // If no item matches, the exception message from this call is returned instead of
             // JSON.
             return item.ToJsonPretty();
@@ -595,7 +595,7 @@ internal partial class Module1
             {
                 filter.AddCondition("sk", Amazon.DynamoDBv2.DocumentModel.QueryOperator.Between, sk1, sk2);
             }
-            Amazon.DynamoDBv2.DocumentModel.Search search = (Amazon.DynamoDBv2.DocumentModel.Search)GetTable(((TableHandle*)((byte*)p + 60))).Query(filter);
+            Amazon.DynamoDBv2.DocumentModel.Search search = (Amazon.DynamoDBv2.DocumentModel.Search)GetTable((TableHandle*)((byte*)p + 60)).Query(filter);
             System.Collections.Generic.List<Amazon.DynamoDBv2.DocumentModel.Document> documentSet = new System.Collections.Generic.List<Amazon.DynamoDBv2.DocumentModel.Document>();
             // Results are collected page by page until the search reports that it is done, so the
             // whole key range is held in memory.
@@ -668,7 +668,7 @@ internal partial class Module1
         // libcurl treats a return value other than size * nmemb as an error and aborts the
         // transfer.
         uint realsize = (size) * (nmemb);
-        AppendChars(((std.basic_string*)userp), (sbyte*)(contents), realsize);
+        AppendChars((std.basic_string*)userp, (sbyte*)(contents), realsize);
         return realsize;
     }
 
@@ -682,7 +682,7 @@ internal partial class Module1
             case curl_infotype.CURLINFO_HEADER_IN:
             case curl_infotype.CURLINFO_HEADER_OUT:
             {
-                WriteToStream(((std.basic_ostream*)userptr), data, size);
+                WriteToStream((std.basic_ostream*)userptr, data, size);
                 break;
             }
         }
@@ -693,8 +693,8 @@ internal partial class Module1
     {
         CurlVerbose* verbose;
         verbose = ((CurlVerbose*)((byte*)p + 80));
-        DestroyStringStreamParts(((std.basic_stringstream*)verbose));
-        DestroyIos(((std.basic_ios*)verbose));
+        DestroyStringStreamParts((std.basic_stringstream*)verbose);
+        DestroyIos((std.basic_ios*)verbose);
     }
 
     internal static unsafe void DestroyStringStream(std.basic_stringstream* p)
@@ -702,25 +702,25 @@ internal partial class Module1
         std.basic_stringstream* verbose;
         verbose = ((std.basic_stringstream*)((byte*)p + 80));
         DestroyStringStreamParts(verbose);
-        DestroyIos(((std.basic_ios*)verbose));
+        DestroyIos((std.basic_ios*)verbose);
     }
 
     internal static unsafe int PutBackChar(std.basic_stringbuf* p,  int _Meta)
     {
         sbyte* cached;
-        cached = GetGptr(((std.basic_streambuf*)p));
+        cached = GetGptr((std.basic_streambuf*)p);
         // A character can be put back only if there is a read position after the start of the
         // buffer.
-        if (((cached) != (null)) ? ((cached) > (GetEback(((std.basic_streambuf*)p)))) : false)
+        if (((cached) != (null)) ? ((cached) > (GetEback((std.basic_streambuf*)p))) : false)
         {
             // The putback is allowed for end of file (-1), for the same character that was just
             // read, or when the buffer is writable (flag bit 2 clear).
             if ((-1) == (_Meta) || ((sbyte)(_Meta)) == (*(cached - 1)) || ((*((int*)((byte*)p + 60))) & 2) == 0)
             {
-                BumpGet(((std.basic_streambuf*)p), -1);
+                BumpGet((std.basic_streambuf*)p, -1);
                 if ((-1) != (_Meta))
                 {
-                    *GetGptr(((std.basic_streambuf*)p)) = (sbyte)(_Meta);
+                    *GetGptr((std.basic_streambuf*)p) = (sbyte)(_Meta);
                 }
                 // An end-of-file putback reports 0, a success returns the character, and a failure
                 // returns -1.
@@ -891,7 +891,7 @@ internal partial class Module1
         try
         {
             // Success returns "Ok" and any failure returns the exception message.
-            GetBatchWrite(((BatchWriteHandle*)p)).Execute();
+            GetBatchWrite((BatchWriteHandle*)p).Execute();
             return "Ok";
         }
         catch (Amazon.DynamoDBv2.AmazonDynamoDBException ex)
@@ -939,7 +939,7 @@ internal partial class Module1
         if ((p) != (0))
         {
             // The managed handle is released before the native block that holds it.
-            FreeBatchWrite(((BatchWriteHandle*)p));
+            FreeBatchWrite((BatchWriteHandle*)p);
             delete((void*)p, 4);
         }
     }
@@ -949,7 +949,7 @@ internal partial class Module1
         // The input must be null-terminated. new string(sbyte*) decodes it with the system ANSI
         // code page.
         Amazon.DynamoDBv2.DocumentModel.Document document = Amazon.DynamoDBv2.DocumentModel.Document.FromJson(new string(json));
-        GetBatchWrite(((BatchWriteHandle*)p)).AddDocumentToPut(document);
+        GetBatchWrite((BatchWriteHandle*)p).AddDocumentToPut(document);
     }
 
     [System.Security.SecuritySafeCritical]
@@ -1155,7 +1155,7 @@ internal partial class Module1
         if ((_New_size) <= (_Old_size))
         {
             *((int*)((byte*)p + 16)) = (int)(_New_size);
-            *(((sbyte*)GetStringData(((std._String_val*)p))) + (_New_size)) = 0;
+            *(((sbyte*)GetStringData((std._String_val*)p)) + (_New_size)) = 0;
         }
         else
         {
@@ -1168,7 +1168,7 @@ internal partial class Module1
         object[] sasArgs;
         ServerData3 server = null;
         // The first server whose name matches is used, and null entries are skipped.
-        foreach (ServerData3 s in GetServerInfo(((ServerInfoHandle*)((byte*)p + 52))).Servers)
+        foreach (ServerData3 s in GetServerInfo((ServerInfoHandle*)((byte*)p + 52)).Servers)
         {
             if ((s) != (null))
             {
@@ -1188,7 +1188,7 @@ internal partial class Module1
         sasArgs = new object[]{server.Url + path, "rmsas", server.Rmsas};
         // The token method is found by name through reflection on the type at offset 36 and
         // invoked on the object at offset 40.
-        string sasToken5 = GetServerType(((ServerTypeHandle*)((byte*)p + 36))).GetMethod("GenerateSasToken").Invoke(GetServerObject(((ServerObjectHandle*)((byte*)p + 40))), sasArgs).ToString();
+        string sasToken5 = GetServerType((ServerTypeHandle*)((byte*)p + 36)).GetMethod("GenerateSasToken").Invoke(GetServerObject((ServerObjectHandle*)((byte*)p + 40)), sasArgs).ToString();
         System.Console.WriteLine("Token SAS generado.");
         return sasToken5;
     }
@@ -1222,7 +1222,7 @@ internal partial class Module1
             {
                 throw new System.Exception("El usuario no esta autentificado");
             }
-            Amazon.S3.AmazonS3Client s3Client = new Amazon.S3.AmazonS3Client(GetCognitoCredentials(p), GetRegion(((RegionHandle*)p)));
+            Amazon.S3.AmazonS3Client s3Client = new Amazon.S3.AmazonS3Client(GetCognitoCredentials(p), GetRegion((RegionHandle*)p));
             Amazon.S3.Model.ListObjectsV2Request listObjectRequest = new Amazon.S3.Model.ListObjectsV2Request();
             listObjectRequest.BucketName = "mrapp";
             StringHandle* _uri_user = (StringHandle*)((byte*)p + 16);
@@ -1285,7 +1285,7 @@ internal partial class Module1
     internal static unsafe string GetServerUrl(MrUser* p)
     {
         // Returns an empty string when not logged in.
-        return (!(*(bool*)((byte*)p + 32)) ? "" : GetServerInfo(((ServerInfoHandle*)((byte*)p + 52))).ServerInfo.Url);
+        return (!(*(bool*)((byte*)p + 32)) ? "" : GetServerInfo((ServerInfoHandle*)((byte*)p + 52)).ServerInfo.Url);
     }
 
     internal static unsafe string AddRoute(MrUser* p, string method, string path, string clsName, string methName, string jsd)
@@ -1294,14 +1294,14 @@ internal partial class Module1
         args = new object[]{method, path, clsName, methName, jsd};
         // The string returned by the reflected call is passed through, and a missing method makes
         // this call throw.
-        return ((string)(GetServerType(((ServerTypeHandle*)((byte*)p + 36))).GetMethod("AddRoute").Invoke(GetServerObject(((ServerObjectHandle*)((byte*)p + 40))), args)));
+        return ((string)(GetServerType((ServerTypeHandle*)((byte*)p + 36)).GetMethod("AddRoute").Invoke(GetServerObject((ServerObjectHandle*)((byte*)p + 40)), args)));
     }
 
     internal static unsafe string GetRoutesInfo(MrUser* p, int tipo)
     {
         object[] args;
         args = new object[]{tipo};
-        return ((string)(GetServerType(((ServerTypeHandle*)((byte*)p + 36))).GetMethod("GetRoutesInfo").Invoke(GetServerObject(((ServerObjectHandle*)((byte*)p + 40))), args)));
+        return ((string)(GetServerType((ServerTypeHandle*)((byte*)p + 36)).GetMethod("GetRoutesInfo").Invoke(GetServerObject((ServerObjectHandle*)((byte*)p + 40)), args)));
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -1311,7 +1311,7 @@ internal partial class Module1
         // On failure the reason is stored at offset 24, which GetInfo returns as "LastError".
         if (*((byte*)p + 32) == 0)
         {
-            SetString(((StringHandle*)((byte*)p + 24)), "No esta autentificado");
+            SetString((StringHandle*)((byte*)p + 24), "No esta autentificado");
             return false;
         }
         ServerInfoHandle* serverInfo = (ServerInfoHandle*)((byte*)p + 52);
@@ -1319,11 +1319,11 @@ internal partial class Module1
         if (GetServerInfo(serverInfo).ServerInfo != null && GetServerInfo(serverInfo).ServerInfo.Url != "")
         {
             args = new object[]{GetServerInfo(serverInfo).ServerInfo.Url, "rmsal", GetServerInfo(serverInfo).ServerInfo.Rmsal, RedirectTo};
-            return ((bool)(GetServerType(((ServerTypeHandle*)((byte*)p + 36))).GetMethod("LevantaServidor3").Invoke(GetServerObject(((ServerObjectHandle*)((byte*)p + 40))), args)));
+            return ((bool)(GetServerType((ServerTypeHandle*)((byte*)p + 36)).GetMethod("LevantaServidor3").Invoke(GetServerObject((ServerObjectHandle*)((byte*)p + 40)), args)));
         }
         else
         {
-            SetString(((StringHandle*)((byte*)p + 24)), "Este equipo no esta configurado para ser un servidor");
+            SetString((StringHandle*)((byte*)p + 24), "Este equipo no esta configurado para ser un servidor");
             return false;
         }
     }
@@ -1750,7 +1750,7 @@ internal partial class Module1
     [System.Security.SecuritySafeCritical]
     internal static unsafe void InitializeDefaultDomain(CrtImplementationDetails.LanguageSupport* p)
     {
-        SetHandleString(((StringHandle*)p), "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        SetHandleString((StringHandle*)p, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         InitializeDefaultDomainNative();
     }
 
@@ -1758,7 +1758,7 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe void InitializeUninitializer(CrtImplementationDetails.LanguageSupport* p)
     {
-        SetHandleString(((StringHandle*)p), "The C++ module failed to load during registration for the unload events.\n");
+        SetHandleString((StringHandle*)p, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new System.EventHandler(DomainUnload));
     }
 
@@ -1829,14 +1829,14 @@ internal partial class Module1
     [System.Security.SecurityCritical]
     internal static unsafe CrtImplementationDetails.LanguageSupport* ConstructLanguageSupport(CrtImplementationDetails.LanguageSupport* p)
     {
-        AllocHandleString(((StringHandle*)p));
+        AllocHandleString((StringHandle*)p);
         return p;
     }
 
     [System.Security.SecurityCritical]
     internal static unsafe void DestructLanguageSupport(CrtImplementationDetails.LanguageSupport* p)
     {
-        FreeHandleString(((StringHandle*)p));
+        FreeHandleString((StringHandle*)p);
     }
 
     [System.Security.SecurityCritical]
@@ -1851,7 +1851,7 @@ internal partial class Module1
         {
             // The message is set before each stage so that a failure reports the stage that was
             // reached.
-            SetHandleString(((StringHandle*)p), "The C++ module failed to load.\n");
+            SetHandleString((StringHandle*)p, "The C++ module failed to load.\n");
 
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             // The counter is incremented in a finally block so that an asynchronous abort cannot
@@ -1874,7 +1874,7 @@ internal partial class Module1
             {
                 Cleanup(p, ex);
             }
-            ThrowModuleLoadException(GetHandleString(((StringHandle*)p)), ex);
+            ThrowModuleLoadException(GetHandleString((StringHandle*)p), ex);
         }
     }
 
