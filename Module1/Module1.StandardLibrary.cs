@@ -14,7 +14,7 @@ internal partial class Module1
     /// remaining pieces in order; the text is measured by scanning for its terminator, so it must
     /// be terminated.
     /// </summary>
-    internal static unsafe void cit(std.dq* @out, a.ck* arg, std.dq* b, a.bz* c, std.dq* e)
+    internal static unsafe void ConcatInto(std.dq* @out, a.ck* arg, std.dq* b, a.bz* c, std.dq* e)
 	{
 		a.ck* f = arg;
 		if (*(sbyte*)arg != 0)
@@ -35,7 +35,7 @@ internal partial class Module1
     /// Total length for the join: terminated text plus the string's stored length at offset 16. An
     /// empty text adds zero.
     /// </summary>
-    internal static unsafe uint ciu(sbyte* cstr, std.dq* b)
+    internal static unsafe uint ConcatLength(sbyte* cstr, std.dq* b)
 	{
 		sbyte* c = cstr;
 		if (*cstr != 0)
@@ -55,7 +55,7 @@ internal partial class Module1
 		return _Arg;
 	}
 	
-    internal static unsafe void ciw(std.dq* @out, a.jx* arg, std.dq* b)
+    internal static unsafe void ConcatInto(std.dq* @out, a.jx* arg, std.dq* b)
 	{
 		a.jx* c = arg;
 		if (*(sbyte*)arg != 0)
@@ -105,7 +105,7 @@ internal partial class Module1
 		CopyString(_Ptr, b);
 	}
 	
-    internal static unsafe nlohmann.json_abi_v3_11_3.ln* cjn(std.oi* _Al, uint* _Count)
+    internal static unsafe nlohmann.json_abi_v3_11_3.ln* AllocateAtLeast(std.oi* _Al, uint* _Count)
 	{
 		return Allocate(_Al, (uint)(*(int*)_Count));
 	}
@@ -119,7 +119,7 @@ internal partial class Module1
     /// Builds the new element in place at the current end, then moves the end forward by one
     /// 16-byte element; the returned pointer is the old end, which now holds the new element.
     /// </summary>
-    internal static unsafe nlohmann.json_abi_v3_11_3.ln* cjq(std.ne* b, nlohmann.json_abi_v3_11_3.ln* c)
+    internal static unsafe nlohmann.json_abi_v3_11_3.ln* EmplaceBackWithUnusedCapacity(std.ne* b, nlohmann.json_abi_v3_11_3.ln* c)
 	{
 		ConstructInPlace(*(int*)((nint)b + 4), c);
 		int e = *(int*)((nint)b + 4);
@@ -128,7 +128,7 @@ internal partial class Module1
 		return (nlohmann.json_abi_v3_11_3.ln*)f;
 	}
 	
-    internal static unsafe std.ni* cjs(std.ni** _Val, std.ni** _New_val)
+    internal static unsafe std.ni* Exchange(std.ni** _Val, std.ni** _New_val)
 	{
 		int b = *(int*)_Val;
 		*(int*)_Val = *(int*)_New_val;
@@ -139,34 +139,34 @@ internal partial class Module1
     /// Releases the payload at offset 16 before freeing the 56-byte node; freeing first would lose
     /// the pointer to that payload.
     /// </summary>
-    internal static unsafe void cjt(std.oj* _Al, std.ni* _Ptr)
+    internal static unsafe void FreeNode(std.oj* _Al, std.ni* _Ptr)
 	{
 		DestroyNodeValue((std.nc*)((nint)_Ptr + 16), 0u);
 		delete((void*)_Ptr, 56u);
 	}
 	
-    internal static unsafe std.oc* cju(std.oc** _Val, void** _New_val)
+    internal static unsafe std.oc* Exchange(std.oc** _Val, void** _New_val)
 	{
 		int b = *(int*)_Val;
 		*(int*)_Val = *(int*)_New_val;
 		return (std.oc*)b;
 	}
 	
-    internal static unsafe std.ne* cjv(std.ne** _Val, void** _New_val)
+    internal static unsafe std.ne* Exchange(std.ne** _Val, void** _New_val)
 	{
 		int b = *(int*)_Val;
 		*(int*)_Val = *(int*)_New_val;
 		return (std.ne*)b;
 	}
 	
-    internal static unsafe nlohmann.json_abi_v3_11_3.nt* cjw(nlohmann.json_abi_v3_11_3.nt** _Val, void** _New_val)
+    internal static unsafe nlohmann.json_abi_v3_11_3.nt* Exchange(nlohmann.json_abi_v3_11_3.nt** _Val, void** _New_val)
 	{
 		int b = *(int*)_Val;
 		*(int*)_Val = *(int*)_New_val;
 		return (nlohmann.json_abi_v3_11_3.nt*)b;
 	}
 	
-    internal static uint ckd(uint _Count)
+    internal static uint GetSizeOfN32(uint _Count)
 	{
 		// Rejects counts whose byte size would overflow 32 bits: 134217727 * 32 = 0xFFFFFFE0, one
 		// more wraps past uint.MaxValue.
@@ -177,7 +177,7 @@ internal partial class Module1
 		return _Count * 32u;
 	}
 	
-    internal static uint cke(uint _Count)
+    internal static uint GetSizeOfN12(uint _Count)
 	{
 		// 357913941 is uint.MaxValue / 12, so any larger count would wrap when multiplied by the
 		// element size of 12.
@@ -188,7 +188,7 @@ internal partial class Module1
 		return _Count * 12u;
 	}
 	
-    internal static uint ckf(uint _Count)
+    internal static uint GetSizeOfN8(uint _Count)
 	{
 		// 536870911 is uint.MaxValue / 8; above it the multiplication by 8 would overflow.
 		if (_Count > 536870911u)
@@ -206,7 +206,7 @@ internal partial class Module1
     /// <summary>
     /// Moves both fields and zeroes the source so only the destination owns them afterwards.
     /// </summary>
-    internal static unsafe void ckh(std.oe* b, std.oe* _Right)
+    internal static unsafe void MoveFrom(std.oe* b, std.oe* _Right)
 	{
 		*(int*)b = *(int*)_Right;
 		*(int*)((nint)b + 4) = *(int*)((nint)_Right + 4);
@@ -214,7 +214,7 @@ internal partial class Module1
 		*(int*)((nint)_Right + 4) = 0;
 	}
 	
-    internal static uint cki(uint _Count)
+    internal static uint GetSizeOfN24(uint _Count)
 	{
 		// 178956970 is uint.MaxValue / 24; larger counts would wrap the 24-byte element size.
 		if (_Count > 178956970u)
@@ -233,7 +233,7 @@ internal partial class Module1
 	{
 	}
 	
-    internal static unsafe byte* ckt(std.me* _Al, uint* _Count)
+    internal static unsafe byte* AllocateAtLeast(std.me* _Al, uint* _Count)
 	{
 		return Allocate(_Al, (uint)(*(int*)_Count));
 	}
@@ -272,7 +272,7 @@ internal partial class Module1
 		return b;
 	}
 	
-    internal static unsafe void clb(std.jg* _Where, int _Off)
+    internal static unsafe void Advance(std.jg* _Where, int _Off)
 	{
 		*(int*)_Where = *(int*)_Where + _Off;
 	}
@@ -286,7 +286,7 @@ internal partial class Module1
 		return _Arg;
 	}
 	
-    internal static unsafe sbyte* cle(std.qj* b, sbyte* c)
+    internal static unsafe sbyte* EmplaceBack(std.qj* b, sbyte* c)
 	{
 		uint e = (uint)(*(int*)((nint)b + 4));
 		if ((int)e != *(int*)((nint)b + 8))
@@ -301,7 +301,7 @@ internal partial class Module1
 		return _It;
 	}
 	
-    internal static unsafe int clh(std.ku* _First, std.ku* _Last)
+    internal static unsafe int Distance(std.ku* _First, std.ku* _Last)
 	{
 		// Distance between two bit positions: whole 32-bit words between the word pointers, times
 		// 32, plus the bit offsets. Example: two words apart, first at bit 5, last at bit 3 gives
@@ -323,7 +323,7 @@ internal partial class Module1
     /// Resizes a list of 4-byte values. Shrinking only moves the end pointer; growing within
     /// capacity fills the new slots with the given value, and growing beyond capacity reallocates.
     /// </summary>
-    internal static unsafe void clk(std.rh* b, uint _Newsize, uint* _Val)
+    internal static unsafe void Resize(std.rh* b, uint _Newsize, uint* _Val)
 	{
 		uint c;
 		int e;
@@ -356,7 +356,7 @@ internal partial class Module1
 		return b;
 	}
 	
-    internal static unsafe nlohmann.json_abi_v3_11_3.ln* clo(std.sc* b)
+    internal static unsafe nlohmann.json_abi_v3_11_3.ln* ReleaseBackout(std.sc* b)
 	{
 		int c = *(int*)((nint)b + 4);
 		*(int*)b = c;
@@ -367,7 +367,7 @@ internal partial class Module1
     /// Destroys each 16-byte JSON value between the two bounds, passing the type tag stored in its
     /// first byte so the payload at offset 8 is released the right way.
     /// </summary>
-    internal static unsafe void clp(std.sc* b)
+    internal static unsafe void DestroyBackout(std.sc* b)
 	{
 		nlohmann.json_abi_v3_11_3.ln* c;
 		nlohmann.json_abi_v3_11_3.ln* e = (nlohmann.json_abi_v3_11_3.ln*)*(int*)((nint)b + 4);
@@ -383,7 +383,7 @@ internal partial class Module1
 		}
 	}
 	
-    internal static unsafe std.sc* clq(std.sc* b, nlohmann.json_abi_v3_11_3.ln* _Dest, std.oi* _Al_)
+    internal static unsafe std.sc* ConstructBackout(std.sc* b, nlohmann.json_abi_v3_11_3.ln* _Dest, std.oi* _Al_)
 	{
 		*(int*)b = (int)_Dest;
 		*(int*)((nint)b + 4) = (int)_Dest;
@@ -391,7 +391,7 @@ internal partial class Module1
 		return b;
 	}
 	
-    internal static unsafe byte* clr(std.sd* b)
+    internal static unsafe byte* ReleaseBackout(std.sd* b)
 	{
 		int c = *(int*)((nint)b + 4);
 		*(int*)b = c;
@@ -402,7 +402,7 @@ internal partial class Module1
 	{
 	}
 	
-    internal static unsafe std.sd* clt(std.sd* b, byte* _Dest, std.me* _Al_)
+    internal static unsafe std.sd* ConstructBackout(std.sd* b, byte* _Dest, std.me* _Al_)
 	{
 		*(int*)b = (int)_Dest;
 		*(int*)((nint)b + 4) = (int)_Dest;
@@ -414,7 +414,7 @@ internal partial class Module1
     /// Clears the slot before handing the pointer back, so the caller takes ownership and the
     /// holder will not free it again.
     /// </summary>
-    internal static unsafe std.ni* clv(std.sf* b)
+    internal static unsafe std.ni* Release(std.sf* b)
 	{
 		int c = *(int*)((nint)b + 4);
 		*(int*)((nint)b + 4) = 0;
@@ -464,22 +464,22 @@ internal partial class Module1
     /// unsigned and floating values), so they depend on the layout of this structure staying
     /// unchanged.
     /// </summary>
-    internal static unsafe std.dq* cmv(nlohmann.json_abi_v3_11_3.detail.pt* b)
+    internal static unsafe std.dq* GetTokenString(nlohmann.json_abi_v3_11_3.detail.pt* b)
 	{
 		return (std.dq*)((nint)b + 44);
 	}
 	
-    internal static unsafe double cmw(nlohmann.json_abi_v3_11_3.detail.pt* b)
+    internal static unsafe double GetNumberFloat(nlohmann.json_abi_v3_11_3.detail.pt* b)
 	{
 		return *(double*)((nint)b + 88);
 	}
 	
-    internal static unsafe ulong cmx(nlohmann.json_abi_v3_11_3.detail.pt* b)
+    internal static unsafe ulong GetNumberUnsigned(nlohmann.json_abi_v3_11_3.detail.pt* b)
 	{
 		return (ulong)(*(long*)((nint)b + 80));
 	}
 	
-    internal static unsafe long cmy(nlohmann.json_abi_v3_11_3.detail.pt* b)
+    internal static unsafe long GetNumberInteger(nlohmann.json_abi_v3_11_3.detail.pt* b)
 	{
 		return *(long*)((nint)b + 72);
 	}
@@ -500,7 +500,7 @@ internal partial class Module1
 		return b;
 	}
 	
-    internal static unsafe uint cnd(std.ne* b, uint _Newsize)
+    internal static unsafe uint CalculateGrowth(std.ne* b, uint _Newsize)
 	{
 		// Current capacity in 16-byte elements. Growth adds half of it: a capacity of 10 grows to
 		// 15 unless the requested size is larger, in which case the requested size wins.
@@ -538,7 +538,7 @@ internal partial class Module1
 		return b;
 	}
 	
-    internal static unsafe std.oc* cne(std.oc* b)
+    internal static unsafe std.oc* ConstructTree(std.oc* b)
 	{
 		*(int*)b = 0;
 		*(int*)((nint)b + 4) = 0;
@@ -547,7 +547,7 @@ internal partial class Module1
 	}
 	
     [return: MarshalAs(UnmanagedType.U1)]
-		internal static unsafe bool cng(std.sk* b, std.dq* _Left, std.dq* _Right)
+		internal static unsafe bool Compare(std.sk* b, std.dq* _Left, std.dq* _Right)
 	{
 		return LessThan(_Left, _Right);
 	}
@@ -561,7 +561,7 @@ internal partial class Module1
     /// Raises an error once the element count at offset 4 reaches the fixed maximum returned by
     /// MaxSize, so the count never passes it.
     /// </summary>
-    internal static unsafe void cni(std.nf* b)
+    internal static unsafe void CheckGrowByOne(std.nf* b)
 	{
 		if ((int)MaxSize(b) == *(int*)((nint)b + 4))
 		{
@@ -597,7 +597,7 @@ internal partial class Module1
 	}
 	
     [SpecialName]
-		internal static unsafe std.lr* bmy(std.lr* b, std.lr* _Right)
+		internal static unsafe std.lr* CopyConstructVector(std.lr* b, std.lr* _Right)
 	{
 		*(int*)b = 0;
 		*(int*)((nint)b + 4) = 0;
@@ -639,17 +639,17 @@ internal partial class Module1
 	{
 	}
 	
-    internal static unsafe void cnp(std.sn* b)
+    internal static unsafe void Destroy(std.sn* b)
 	{
 		Destroy((std.sf*)b);
 	}
 	
-    internal static unsafe uint cnr(std.sb* b)
+    internal static unsafe uint Mask(std.sb* b)
 	{
 		return 1u << *(int*)((nint)b + 4);
 	}
 	
-    internal static unsafe uint* cns(std.sb* b)
+    internal static unsafe uint* GetPtr(std.sb* b)
 	{
 		return (uint*)*(int*)b;
 	}
@@ -667,7 +667,7 @@ internal partial class Module1
 		}
 	}
 	
-    internal static unsafe std.sb* cnv(std.ku* b, std.sb* c)
+    internal static unsafe std.sb* Dereference(std.ku* b, std.sb* c)
 	{
 		*(int*)c = *(int*)b;
 		*(int*)((nint)c + 4) = *(int*)((nint)b + 4);
@@ -678,33 +678,33 @@ internal partial class Module1
     /// Top of the stack is the 4-byte entry just below the end pointer, so this must not be called
     /// on an empty stack.
     /// </summary>
-    internal static unsafe nlohmann.json_abi_v3_11_3.ln** cnw(std.qn* b)
+    internal static unsafe nlohmann.json_abi_v3_11_3.ln** Back(std.qn* b)
 	{
 		return (nlohmann.json_abi_v3_11_3.ln**)(*(int*)((nint)b + 4) - 4);
 	}
 	
-    internal static unsafe uint cnx(std.qn* b)
+    internal static unsafe uint Size(std.qn* b)
 	{
 		return (uint)(*(int*)((nint)b + 4) - *(int*)b >> 2);
 	}
 	
     [return: MarshalAs(UnmanagedType.U1)]
-		internal static unsafe bool cny(std.qn* b)
+		internal static unsafe bool Empty(std.qn* b)
 	{
 		return *(int*)b == *(int*)((nint)b + 4);
 	}
 	
-    internal static unsafe void cnz(std.qn* b)
+    internal static unsafe void PopBack(std.qn* b)
 	{
 		*(int*)((nint)b + 4) = *(int*)((nint)b + 4) - 4;
 	}
 	
-    internal static unsafe void coa(std.qn* b, nlohmann.json_abi_v3_11_3.ln** _Val)
+    internal static unsafe void PushBack(std.qn* b, nlohmann.json_abi_v3_11_3.ln** _Val)
 	{
 		EmplaceOneAtBack(b, (void**)_Val);
 	}
 	
-    internal static unsafe void ewj(std.qn* b, nlohmann.json_abi_v3_11_3.ln** _Val)
+    internal static unsafe void EmplaceBack(std.qn* b, nlohmann.json_abi_v3_11_3.ln** _Val)
 	{
 		EmplaceBack(b, (void**)_Val);
 	}
@@ -724,7 +724,7 @@ internal partial class Module1
 		return 76695844u;
 	}
 	
-    internal static unsafe std.nf* col(std.nf* b, std.sk* _Parg)
+    internal static unsafe std.nf* ConstructTree(std.nf* b, std.sk* _Parg)
 	{
 		*(int*)b = 0;
 		*(int*)((nint)b + 4) = 0;
@@ -741,7 +741,7 @@ internal partial class Module1
     /// Object (tag 1) and array (tag 2) report their container's maximum size; every other tag
     /// falls through to the general size query.
     /// </summary>
-    internal static unsafe uint con(nlohmann.json_abi_v3_11_3.ln* b)
+    internal static unsafe uint MaxSize(nlohmann.json_abi_v3_11_3.ln* b)
 	{
 		switch (*(byte*)b)
 		{
@@ -769,14 +769,14 @@ internal partial class Module1
 		return Size(b);
 	}
 	
-    internal static unsafe nlohmann.json_abi_v3_11_3.detail.so* coo(nlohmann.json_abi_v3_11_3.ln* b, nlohmann.json_abi_v3_11_3.detail.so* c)
+    internal static unsafe nlohmann.json_abi_v3_11_3.detail.so* Begin(nlohmann.json_abi_v3_11_3.ln* b, nlohmann.json_abi_v3_11_3.detail.so* c)
 	{
 		ConstructIterator(c, b);
 		SetBegin(c);
 		return c;
 	}
 	
-    internal static unsafe nlohmann.json_abi_v3_11_3.detail.so* cop(nlohmann.json_abi_v3_11_3.ln* b, nlohmann.json_abi_v3_11_3.detail.so* c)
+    internal static unsafe nlohmann.json_abi_v3_11_3.detail.so* End(nlohmann.json_abi_v3_11_3.ln* b, nlohmann.json_abi_v3_11_3.detail.so* c)
 	{
 		ConstructIterator(c, b);
 		SetEnd(c);
@@ -787,7 +787,7 @@ internal partial class Module1
     /// True only for an array or object tag; all scalar and null tags count as non-containers.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-		internal static unsafe bool coq(nlohmann.json_abi_v3_11_3.ln* b)
+		internal static unsafe bool IsStructured(nlohmann.json_abi_v3_11_3.ln* b)
 	{
 		int c;
 		byte e = *(byte*)b;
@@ -824,14 +824,14 @@ internal partial class Module1
 		return b;
 	}
 	
-    internal static unsafe std.sb* cnq(std.sb* b, std.ro* _Right)
+    internal static unsafe std.sb* ConstructReference(std.sb* b, std.ro* _Right)
 	{
 		*(int*)b = *(int*)_Right;
 		*(int*)((nint)b + 4) = *(int*)((nint)_Right + 4);
 		return b;
 	}
 	
-    internal static unsafe std.ku* cov(std.ku* b, int _Off)
+    internal static unsafe std.ku* Retreat(std.ku* b, int _Off)
 	{
 		Advance((std.kh*)b, -_Off);
 		return b;
@@ -853,13 +853,13 @@ internal partial class Module1
     /// The smallest int is used as the initial value of this iterator, distinct from any real
     /// position such as 0 or 1.
     /// </summary>
-    internal static unsafe nlohmann.json_abi_v3_11_3.detail.primitive_iterator_t* cpb(nlohmann.json_abi_v3_11_3.detail.primitive_iterator_t* b)
+    internal static unsafe nlohmann.json_abi_v3_11_3.detail.primitive_iterator_t* ConstructIterator(nlohmann.json_abi_v3_11_3.detail.primitive_iterator_t* b)
 	{
 		*(int*)b = int.MinValue;
 		return b;
 	}
 	
-    internal static unsafe nlohmann.json_abi_v3_11_3.ln* cpc(std.jz* b)
+    internal static unsafe nlohmann.json_abi_v3_11_3.ln* GetPointer(std.jz* b)
 	{
 		return (nlohmann.json_abi_v3_11_3.ln*)*(int*)b;
 	}
@@ -874,7 +874,7 @@ internal partial class Module1
 		*(int*)b = BuyHeadNode((std.oj*)b);
 	}
 	
-    internal static unsafe uint cpe(std.oj* __unnamed000)
+    internal static unsafe uint MaxSize(std.oj* __unnamed000)
 	{
 		return 76695844u;
 	}
@@ -897,7 +897,7 @@ internal partial class Module1
 		return b;
 	}
 	
-    internal static unsafe std.kh* cpj(std.kh* b, int _Off)
+    internal static unsafe std.kh* Retreat(std.kh* b, int _Off)
 	{
 		return Advance(b, -_Off);
 	}
@@ -914,47 +914,47 @@ internal partial class Module1
 		return b;
 	}
 	
-    internal static unsafe uint* cpk(std.rh* b, uint _Pos)
+    internal static unsafe uint* ElementAt(std.rh* b, uint _Pos)
 	{
 		return (uint*)((int)(_Pos * 4u) + *(int*)b);
 	}
 	
-    internal static unsafe uint cpl(std.rh* b)
+    internal static unsafe uint Size(std.rh* b)
 	{
 		return (uint)(*(int*)((nint)b + 4) - *(int*)b >> 2);
 	}
 	
-    internal static unsafe std.sr* cpm(std.rh* b, std.sr* c)
+    internal static unsafe std.sr* End(std.rh* b, std.sr* c)
 	{
 		*(int*)c = *(int*)((nint)b + 4);
 		return c;
 	}
 	
-    internal static unsafe std.sr* cpn(std.rh* b, std.sr* c)
+    internal static unsafe std.sr* Begin(std.rh* b, std.sr* c)
 	{
 		*(int*)c = *(int*)b;
 		return c;
 	}
 	
-    internal static unsafe std.sr* cpp(std.sr* b, uint* __unnamed000, std._Container_base0* __unnamed001)
+    internal static unsafe std.sr* ConstructIterator(std.sr* b, uint* __unnamed000, std._Container_base0* __unnamed001)
 	{
 		*(int*)b = (int)__unnamed000;
 		return b;
 	}
 	
-    internal static unsafe std.sr* cpq(std.sr* b, int _Off)
+    internal static unsafe std.sr* Advance(std.sr* b, int _Off)
 	{
 		*(int*)b = *(int*)b + (_Off << 2);
 		return b;
 	}
 	
-    internal static unsafe std.kz* cpr(std.kz* b, uint* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.kz* ConstructIterator(std.kz* b, uint* _Parg, std._Container_base0* _Pvector)
 	{
 		*(int*)b = (int)_Parg;
 		return b;
 	}
 	
-    internal static unsafe std.kz* cps(std.kz* b, int _Off)
+    internal static unsafe std.kz* Advance(std.kz* b, int _Off)
 	{
 		*(int*)b = *(int*)b + (_Off << 2);
 		return b;
@@ -979,12 +979,12 @@ internal partial class Module1
 		return _Arg;
 	}
 	
-    internal static unsafe void cpw(nlohmann.json_abi_v3_11_3.detail.from_json_fn* b, nlohmann.json_abi_v3_11_3.ln* j, int* val)
+    internal static unsafe void InvokeFromJson(nlohmann.json_abi_v3_11_3.detail.from_json_fn* b, nlohmann.json_abi_v3_11_3.ln* j, int* val)
 	{
 		from_json(j, val);
 	}
 	
-    internal static unsafe std.jg* cpx(std.jg* b, std.dq* _Cont)
+    internal static unsafe std.jg* Begin(std.jg* b, std.dq* _Cont)
 	{
 		*(int*)b = (int)GetStringData((std.fh*)_Cont);
 		return b;
@@ -994,14 +994,14 @@ internal partial class Module1
     /// End position is the string's data pointer plus its stored length, so it points one past the
     /// last character.
     /// </summary>
-    internal static unsafe std.jg* cpy(std.jg* b, std.dq* _Cont)
+    internal static unsafe std.jg* End(std.jg* b, std.dq* _Cont)
 	{
 		sbyte* c = GetStringData((std.fh*)_Cont);
 		*(int*)b = (int)(*(int*)((nint)_Cont + 16) + (nint)c);
 		return b;
 	}
 	
-    internal static unsafe void cpz(nlohmann.json_abi_v3_11_3.detail.from_json_fn* b, nlohmann.json_abi_v3_11_3.ln* j, std.dq* val)
+    internal static unsafe void InvokeFromJson(nlohmann.json_abi_v3_11_3.detail.from_json_fn* b, nlohmann.json_abi_v3_11_3.ln* j, std.dq* val)
 	{
 		from_json(j, val);
 	}
@@ -1021,7 +1021,7 @@ internal partial class Module1
 		return _Arg;
 	}
 	
-    internal static unsafe nlohmann.json_abi_v3_11_3.detail.kc* cqd(nlohmann.json_abi_v3_11_3.detail.kc* b, std.jg first, std.jg last)
+    internal static unsafe nlohmann.json_abi_v3_11_3.detail.kc* ConstructInputAdapter(nlohmann.json_abi_v3_11_3.detail.kc* b, std.jg first, std.jg last)
 	{
 		InitializeInputAdapter(b, first, last);
 		return b;
@@ -1036,7 +1036,7 @@ internal partial class Module1
     /// Size needed for the join: two string lengths, the terminated text's length and one more
     /// byte. Example: lengths 3 and 4 with a 5-character text gives 3 + 5 + 4 + 1 = 13.
     /// </summary>
-    internal static unsafe uint cgq(std.dq* str, sbyte* b, std.dq* c, a.bp* e)
+    internal static unsafe uint ConcatLength(std.dq* str, sbyte* b, std.dq* c, a.bp* e)
 	{
 		a.bp* f;
 		int i;
@@ -1056,13 +1056,13 @@ internal partial class Module1
 		return n + ((uint)i + j) + 1u;
 	}
 	
-    internal static unsafe void cqg(std.dq* @out, std.dq* arg, sbyte* b, std.dq* c, a.bp* e)
+    internal static unsafe void ConcatInto(std.dq* @out, std.dq* arg, sbyte* b, std.dq* c, a.bp* e)
 	{
 		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
 		ConcatInto(@out, b, c, e);
 	}
 	
-    internal static unsafe uint cgt(std.dq* str, a.ja* b, std.dq* c)
+    internal static unsafe uint ConcatLength(std.dq* str, a.ja* b, std.dq* c)
 	{
 		a.ja* e;
 		int f;
@@ -1080,7 +1080,7 @@ internal partial class Module1
 		return (uint)(*(int*)((nint)c + 16) + f) + i;
 	}
 	
-    internal static unsafe void cqh(std.dq* @out, std.dq* arg, a.ja* b, std.dq* c)
+    internal static unsafe void ConcatInto(std.dq* @out, std.dq* arg, a.ja* b, std.dq* c)
 	{
 		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
 		ConcatInto(@out, b, c);
@@ -1089,7 +1089,7 @@ internal partial class Module1
     /// <summary>
     /// Returns one past the last byte written: the destination advanced by the source length.
     /// </summary>
-    internal static unsafe byte* cqi(byte* _First, byte* _Last, byte* _Dest, std.me* _Al)
+    internal static unsafe byte* UninitializedCopy(byte* _First, byte* _Last, byte* _Dest, std.me* _Al)
 	{
 		CopyMemmove(_First, _Last, _Dest);
 		return (byte*)((nint)_Last - (nint)_First + (nint)_Dest);
@@ -1127,7 +1127,7 @@ internal partial class Module1
 		return (uint)(int)((nint)b - (nint)cstr);
 	}
 	
-    internal static unsafe void cqn(std.dq* @out, sbyte** arg)
+    internal static unsafe void ConcatInto(std.dq* @out, sbyte** arg)
 	{
 		sbyte* b2;
 		sbyte* b = (sbyte*)*(int*)arg;
@@ -1144,18 +1144,18 @@ internal partial class Module1
 		AppendChars(@out, b, (uint)e);
 	}
 	
-    internal static unsafe uint cqo(std.dq* str, std.dq* b, std.dq* c)
+    internal static unsafe uint ConcatLength(std.dq* str, std.dq* b, std.dq* c)
 	{
 		return (uint)(*(int*)((nint)str + 16) + *(int*)((nint)b + 16) + *(int*)((nint)c + 16));
 	}
 	
-    internal static unsafe void cqp(std.dq* @out, std.dq* arg, std.dq* b, std.dq* c)
+    internal static unsafe void ConcatInto(std.dq* @out, std.dq* arg, std.dq* b, std.dq* c)
 	{
 		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
 		ConcatInto(@out, b, c);
 	}
 	
-    internal static unsafe uint chf(std.dq* str, a.jf* b)
+    internal static unsafe uint ConcatLength(std.dq* str, a.jf* b)
 	{
 		a.jf* c;
 		uint e = (uint)(*(int*)((nint)str + 16));
@@ -1171,7 +1171,7 @@ internal partial class Module1
 		return (uint)(int)((nint)c - (nint)b + (int)e);
 	}
 	
-    internal static unsafe void cqq(std.dq* @out, std.dq* arg, a.jf* b)
+    internal static unsafe void ConcatInto(std.dq* @out, std.dq* arg, a.jf* b)
 	{
 		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
 		ConcatInto(@out, b);
@@ -1199,14 +1199,14 @@ internal partial class Module1
     /// <summary>
     /// Swaps through a temporary so neither byte is lost; both pointers may be the same.
     /// </summary>
-    internal static unsafe void cqu(sbyte* _Left, sbyte* _Right)
+    internal static unsafe void Swap(sbyte* _Left, sbyte* _Right)
 	{
 		sbyte b = *_Left;
 		*((sbyte*)((nint)_Left)) = *_Right;
 		*((sbyte*)((nint)_Right)) = b;
 	}
 	
-    internal static unsafe char* cqv(std.fk* _Al, uint* _Count)
+    internal static unsafe char* AllocateAtLeast(std.fk* _Al, uint* _Count)
 	{
 		return (char*)(Allocate(_Al, (uint)(*(int*)_Count)));
 	}
@@ -1234,9 +1234,9 @@ internal partial class Module1
 	
     /// <summary>
     /// Adds the lengths of the leading string, the terminated text and the next string to the size
-    /// computed for the remaining pieces, so it matches what cra appends.
+    /// computed for the remaining pieces, so it matches what ConcatInto appends.
     /// </summary>
-    internal static unsafe uint cqz(std.dq* str, a.jf* b, std.dq* c, a.bp* e, std.dq* f, std.dq* i)
+    internal static unsafe uint ConcatLength(std.dq* str, a.jf* b, std.dq* c, a.bp* e, std.dq* f, std.dq* i)
 	{
 		a.jf* j;
 		uint n;
@@ -1256,7 +1256,7 @@ internal partial class Module1
 		return ConcatLength((sbyte*)e, f, i) + (uint)p + n + r;
 	}
 	
-    internal static unsafe void cra(std.dq* @out, std.dq* arg, a.jf* b, std.dq* c, a.bp* e, std.dq* f, std.dq* i)
+    internal static unsafe void ConcatInto(std.dq* @out, std.dq* arg, a.jf* b, std.dq* c, a.bp* e, std.dq* f, std.dq* i)
 	{
 		AppendChars(@out, GetStringData((std.fh*)arg), (uint)(*(int*)((nint)arg + 16)));
 		ConcatInto(@out, b, c, e, f, i);

@@ -78,21 +78,21 @@ public unsafe class RuntimeTests
     {
         int* v = stackalloc int[3];
         v[0] = 0x1000; v[1] = 0x1000; v[2] = 0x1000 + 10 * 16;
-        Assert.Equal(15u, Module1.cnd((std.ne*)v, 12));
-        Assert.Equal(20u, Module1.cnd((std.ne*)v, 20));
+        Assert.Equal(15u, Module1.CalculateGrowth((std.ne*)v, 12));
+        Assert.Equal(20u, Module1.CalculateGrowth((std.ne*)v, 20));
     }
 
     [Fact]
     public void SizeGuards_ThrowPastTheirLimit()
     {
-        Assert.Equal(0xFFFFFFE0u, Module1.ckd(134217727u));
-        Assert.Throws<SEHException>(() => Module1.ckd(134217728u));
-        Assert.Equal(357913941u * 12u, Module1.cke(357913941u));
-        Assert.Throws<SEHException>(() => Module1.cke(357913942u));
-        Assert.Equal(536870911u * 8u, Module1.ckf(536870911u));
-        Assert.Throws<SEHException>(() => Module1.ckf(536870912u));
-        Assert.Equal(178956970u * 24u, Module1.cki(178956970u));
-        Assert.Throws<SEHException>(() => Module1.cki(178956971u));
+        Assert.Equal(0xFFFFFFE0u, Module1.GetSizeOfN32(134217727u));
+        Assert.Throws<SEHException>(() => Module1.GetSizeOfN32(134217728u));
+        Assert.Equal(357913941u * 12u, Module1.GetSizeOfN12(357913941u));
+        Assert.Throws<SEHException>(() => Module1.GetSizeOfN12(357913942u));
+        Assert.Equal(536870911u * 8u, Module1.GetSizeOfN8(536870911u));
+        Assert.Throws<SEHException>(() => Module1.GetSizeOfN8(536870912u));
+        Assert.Equal(178956970u * 24u, Module1.GetSizeOfN24(178956970u));
+        Assert.Throws<SEHException>(() => Module1.GetSizeOfN24(178956971u));
         Assert.Throws<SEHException>(() => { Module1.Allocate((std.oi*)null, 268435456u); });
         Assert.True(Module1.Allocate((std.oi*)null, 0) == null);
     }
@@ -103,22 +103,22 @@ public unsafe class RuntimeTests
         int* v = stackalloc int[3];
         v[0] = v[1] = v[2] = 0;
         uint seven = 7, nine = 9;
-        Module1.clk((std.rh*)v, 3, &seven);
-        Assert.Equal(3u, Module1.cpl((std.rh*)v));
-        Module1.clk((std.rh*)v, 1, &nine);
-        Assert.Equal(1u, Module1.cpl((std.rh*)v));
-        Module1.clk((std.rh*)v, 3, &nine);
-        Assert.Equal(new uint[] { 7, 9, 9 }, new[] { *Module1.cpk((std.rh*)v, 0), *Module1.cpk((std.rh*)v, 1), *Module1.cpk((std.rh*)v, 2) });
+        Module1.Resize((std.rh*)v, 3, &seven);
+        Assert.Equal(3u, Module1.Size((std.rh*)v));
+        Module1.Resize((std.rh*)v, 1, &nine);
+        Assert.Equal(1u, Module1.Size((std.rh*)v));
+        Module1.Resize((std.rh*)v, 3, &nine);
+        Assert.Equal(new uint[] { 7, 9, 9 }, new[] { *Module1.ElementAt((std.rh*)v, 0), *Module1.ElementAt((std.rh*)v, 1), *Module1.ElementAt((std.rh*)v, 2) });
     }
 
     [Fact]
     public void JsonContainerTagsAndIteratorStart()
     {
         byte* value = stackalloc byte[16];
-        foreach (byte tag in new byte[] { 1, 2 }) { value[0] = tag; Assert.True(Module1.coq((nlohmann.json_abi_v3_11_3.ln*)value)); }
-        foreach (byte tag in new byte[] { 0, 3, 5 }) { value[0] = tag; Assert.False(Module1.coq((nlohmann.json_abi_v3_11_3.ln*)value)); }
+        foreach (byte tag in new byte[] { 1, 2 }) { value[0] = tag; Assert.True(Module1.IsStructured((nlohmann.json_abi_v3_11_3.ln*)value)); }
+        foreach (byte tag in new byte[] { 0, 3, 5 }) { value[0] = tag; Assert.False(Module1.IsStructured((nlohmann.json_abi_v3_11_3.ln*)value)); }
         int iterator = 0;
-        Module1.cpb((nlohmann.json_abi_v3_11_3.detail.primitive_iterator_t*)&iterator);
+        Module1.ConstructIterator((nlohmann.json_abi_v3_11_3.detail.primitive_iterator_t*)&iterator);
         Assert.Equal(int.MinValue, iterator);
     }
 }
